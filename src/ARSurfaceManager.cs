@@ -1,0 +1,33 @@
+using GoogleARCore;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Adds one ARSurface object for each plane ARCore reports.
+/// </summary>
+public class ARSurfaceManager : MonoBehaviour {
+    [SerializeField]
+    private Material m_surfaceMaterial;
+    List<TrackedPlane> m_newPlanes = new List<TrackedPlane>();
+
+    private void Update()
+    {
+        // If the session is not tracking, we are done with this update.
+        if (Session.Status != SessionStatus.Tracking)
+        {
+            return;
+        }
+
+        // Collect the newly detected planes.
+        Session.GetTrackables<TrackedPlane>(m_newPlanes, TrackableQueryFilter.New);
+
+        // Show the visual for all new detected planes.
+        foreach (var plane in m_newPlanes)
+        {
+            
+            GameObject gameObject = new GameObject("ARSurface");
+            ARSurface bgSurface = gameObject.AddComponent<ARSurface>();
+            bgSurface.SetTrackedPlane(plane,m_surfaceMaterial);
+        }
+    }
+}
