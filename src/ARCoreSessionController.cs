@@ -1,5 +1,4 @@
 using GoogleARCore;
-using GoogleARCore.Examples.HelloAR;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -8,7 +8,7 @@ using UnityEngine;
 public class ARSurfaceManager : MonoBehaviour {
     [SerializeField]
     private Material m_surfaceMaterial;
-    List<TrackedPlane> m_newPlanes = new List<TrackedPlane>();
+    List<DetectedPlane> m_newPlanes = new List<DetectedPlane>();
 
     private void Update()
     {
@@ -19,7 +19,7 @@ public class ARSurfaceManager : MonoBehaviour {
         }
 
         // Collect the newly detected planes.
-        Session.GetTrackables<TrackedPlane>(m_newPlanes, TrackableQueryFilter.New);
+        Session.GetTrackables<DetectedPlane>(m_newPlanes, TrackableQueryFilter.New);
 
         // Show the visual for all new detected planes.
         foreach (var plane in m_newPlanes)

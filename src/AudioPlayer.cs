@@ -160,3 +160,15 @@ public class AudioPlayer : MonoBehaviour
     }
 
 }
+
+/// <summary>
+/// 音效类型
+/// </summary>
+public enum SoundType
+{
+    BGM,
+    OnTap,
+    OnHit,
+    GameSuccess,
+    GameFail
+}

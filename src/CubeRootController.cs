@@ -18,6 +18,9 @@ public partial class CubeRootController : MonoBehaviour
     private float prefabWidth;
 
     private GameObject cubeContainers;
+    // The ends of the moving root's path, captured on the first start.
+    private Vector3 originPos;
+    private Vector3 targetPos;
 
     private void Awake()
     {

@@ -49,3 +49,24 @@ public class DTO_OperationConfig
     public string ScaleY;
     public string ScaleZ;
 } 
+
+/// <summary>
+/// 服务器返回的模型信息
+/// </summary>
+public class ARModelInfo_server
+{
+    /// <summary>
+    /// mPath is the local folder of a downloaded model, empty when it is not downloaded; collect is
+    /// "true" for a collected model. isDownLoad and isCollected are the app's own state.
+    /// </summary>
+    public string mId;
+    public string mName;
+    public string mPName;
+    public string mVersion;
+    public string dUrl;
+    public string sUrl;
+    public string mPath;
+    public string collect;
+    public bool isDownLoad;
+    public bool isCollected;
+}

@@ -15,6 +15,11 @@ public partial class GameCtrl_Basketball : MonoBehaviour
     /// </summary>
     [SerializeField]
     private Basketball _ball;
+    /// <summary>
+    /// 篮球在相机前的初始位置
+    /// </summary>
+    [SerializeField]
+    private Vector3 ballOriginPos;
     [SerializeField]
     private float ballLifeTime = 4f;
 

@@ -16,6 +16,8 @@ public partial class GameCtrl_DrawLine : MonoBehaviour
     [SerializeField]
     GameObject linePrefab;
     LineRenderer currentRenderer;
+    List<Vector3> points;
+    Vector3 lastPoint;
 
     /// <summary>
     /// 能否绘制

@@ -208,9 +208,9 @@ public class GameCtrl_ScanImage : MonoBehaviour
     public void GetConfig()
     {
         FilePath = SDKManager.Instance.GetFilePath();
-        // The SDK path is only used when ToTongTong is set; any path must end with a separator,
+        // The SDK path is only used when ToEldeTix is set; any path must end with a separator,
         // since file names are appended directly.
-        if (!GameManager.Instance.ToTongTong)
+        if (!GameManager.Instance.ToEldeTix)
         {
             FilePath = Application.persistentDataPath + "/ScanPlane/";
         }
@@ -284,6 +284,12 @@ public class GameCtrl_ScanImage : MonoBehaviour
         // Exits 3 s later through a string-based call, so renaming ExitGame breaks it without a
         // compile error.
         Invoke("ExitGame", 3);
+    }
+
+    public void ExitGame()
+    {
+        AudioPlayer.Instance.StopBGM();
+        SDKManager.Instance.ReturnToMain();
     }
 
     IEnumerator LoadPrefabs(string filePath, LKARModelInfo[] infos, System.Action callback = null)

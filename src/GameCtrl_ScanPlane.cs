@@ -120,6 +120,12 @@ public class GameCtrl_ScanPlane : BaseGameController
         StartCoroutine(LoadFileAsync(FilePath, infos));
     }
 
+    public void ExitGame()
+    {
+        AudioPlayer.Instance.StopBGM();
+        SDKManager.Instance.ReturnToMain();
+    }
+
     private IEnumerator LoadFileAsync(string filePath, LKARModelInfo[] infos)
     {
         for (int i = 0; i < infos.Length; i++)

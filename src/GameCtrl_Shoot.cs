@@ -11,7 +11,7 @@ public class GameCtrl_Shoot : MonoBehaviour
     GameObject monsterPrefab;
 
     [SerializeField]
-    UICtrl_Shoot uiCtrl;
+    UICtrl_Cube uiCtrl;
     public string TestPath;
 
     public string FilePath { get; private set; }
@@ -361,6 +361,14 @@ public partial class OperationConfig
     /// 闪避
     /// </summary>
     public int Dodge;
+    /// <summary>
+    /// 移动范围
+    /// </summary>
+    public Vector3 AxisDelta;
+    /// <summary>
+    /// 缩放
+    /// </summary>
+    public Vector3 SizeScale;
 
     public OperationConfig(DTO_OperationConfig dto)
     {

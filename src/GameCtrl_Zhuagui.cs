@@ -86,6 +86,12 @@ public class GameCtrl_Zhuagui : MonoBehaviour
         StartCoroutine(LoadFileAsync(FilePath, LKARModelInfos));
     }
 
+    public void ExitGame()
+    {
+        AudioPlayer.Instance.StopBGM();
+        SDKManager.Instance.ReturnToMain();
+    }
+
     private void ShowNextModel()
     {
         _currentIndex++;//根据下标每次生成一个新的模型

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using GoogleARCore;
-using GoogleARCore.Examples.AugmentedImage;
 
 /// <summary>
 /// 图像识别控制器

@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using GoogleARCore;
-using Plugin.WebSocket;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using DG.Tweening;
-using sc.util;
-using static sc.util.MessageCenter;
-using MarkerDetect;
-using MarkerDetect.ARCore;
 using UnityEngine.UI;
 
 /// <summary>

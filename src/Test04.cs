@@ -1,4 +1,3 @@
-using GoogleARCore.Examples.HelloAR;
 using UnityEngine;
 
 

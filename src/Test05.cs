@@ -5,6 +5,8 @@ using UnityEngine.EventSystems;
 public partial class Test05 : MonoBehaviour, IPointerDownHandler, IPointerUpHandler{
 
     public LineRenderer _lineR;
+    private List<Vector3> points;
+    private Vector3 lastpoint;
 
 	// Use this for initialization
 	void Start () {

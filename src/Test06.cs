@@ -1,5 +1,4 @@
 using GoogleARCore;
-using GoogleARCore.Examples.AugmentedImage;
 using BraleVel;
 using System.Collections;
 using System.Collections.Generic;

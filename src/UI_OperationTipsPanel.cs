@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 public class UI_OperationTipsPanel : UI_BasePanel

@@ -162,6 +162,11 @@ public static class UnityHelper
         return value;
     }
 
+    public static RectTransform rectTransform(this Component c)
+    {
+        return c.transform as RectTransform;
+    }
+
     public static List<Vector3> ToV3List(string[] strs)
     {
         var list = new List<Vector3>();
