@@ -100,8 +100,19 @@ public class Runner
         Frame();
     }
 
-    // The AR device lines (plane, image) are added by the device stand-in's issue.
-    bool Device(string[] a) => false;
+    // What the phone's camera sees: `plane X Y Z`, `plane lost`, `plane back`, `image NAME`,
+    // `image lost NAME`, `image stopped NAME`.
+    static bool Device(string[] a)
+    {
+        if (a[0] == "plane" && a.Length == 4) GoogleARCore.Device.AddPlane(new Vector3(F(a[1]), F(a[2]), F(a[3])));
+        else if (a[0] == "plane" && a[1] == "lost") GoogleARCore.Device.LosePlanes();
+        else if (a[0] == "plane" && a[1] == "back") GoogleARCore.Device.RecoverPlanes();
+        else if (a[0] == "image" && a.Length == 2) GoogleARCore.Device.SeeImage(a[1]);
+        else if (a[0] == "image" && a[1] == "lost") GoogleARCore.Device.LoseImage(a[2]);
+        else if (a[0] == "image" && a[1] == "stopped") GoogleARCore.Device.StopImage(a[2]);
+        else return false;
+        return true;
+    }
 
     static RectTransform FindUI(string name) => Engine.Objects
         .Where(g => g.name == name && g.activeInHierarchy).Select(g => g.transform as RectTransform).FirstOrDefault(r => r != null);
