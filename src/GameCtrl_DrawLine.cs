@@ -15,6 +15,8 @@ public partial class GameCtrl_DrawLine : MonoBehaviour
     List<LineRenderer> myLines;
     [SerializeField]
     GameObject linePrefab;
+    [SerializeField]
+    ColorCircle colorCircle;
     LineRenderer currentRenderer;
     List<Vector3> points;
     Vector3 lastPoint;
@@ -36,6 +38,9 @@ public partial class GameCtrl_DrawLine : MonoBehaviour
     void Start()
     {
         RecordCtrl.Instance.ShowButton();
+        // The handle's spot on the palette (0..width-1, 0..height-1) picks the colour of the picture under it.
+        Texture2D palette = colorCircle.transform.parent.GetComponent<Image>().sprite.texture;
+        colorCircle.getPos += pos => LineColor = palette.GetPixel((int)(pos.x * palette.width / colorCircle.width), (int)(pos.y * palette.height / colorCircle.height));
     }
 
     void Update()

@@ -146,8 +146,9 @@ public class drawPipe : MonoBehaviour
         int num = 0;
         Vector3[] _Vertices = new Vector3[16];
         Vector3 circleXYZFirst = Vector3.zero;
-        // Steps of π/4 give eight vertices per ring.
-        while (degree < 2 * Mathf.PI)
+        // Steps of π/4 give eight vertices per ring. The float sum of eight steps falls just short of
+        // 2π, so each loop bound leaves a margin (else a ninth vertex overruns the arrays).
+        while (degree < 2 * Mathf.PI - 0.01f)
         {
             circleXYZFirst.x = firstP.x + circleR * Mathf.Cos(degree) * a.x + circleR * Mathf.Sin(degree) * b.x;
             circleXYZFirst.y = firstP.y + circleR * Mathf.Cos(degree) * a.y + circleR * Mathf.Sin(degree) * b.y;
@@ -160,7 +161,7 @@ public class drawPipe : MonoBehaviour
         degree = 0;
         int num_Num = 8;
         Vector3 circleXYZNext = Vector3.zero;
-        while (degree < 2 * Mathf.PI)
+        while (degree < 2 * Mathf.PI - 0.01f)
         {
             circleXYZNext.x = secondPF.x + circleR * Mathf.Cos(degree) * a.x + circleR * Mathf.Sin(degree) * b.x;
             circleXYZNext.y = secondPF.y + circleR * Mathf.Cos(degree) * a.y + circleR * Mathf.Sin(degree) * b.y;
@@ -271,7 +272,7 @@ public class drawPipe : MonoBehaviour
             {
                 degree = 0;
                 num = 0;
-                while (degree < 2 * Mathf.PI)
+                while (degree < 2 * Mathf.PI - 0.01f)
                 {
                     circleXYZFirst.x = cornerPoints[j - 1].x + circleR * Mathf.Cos(degree) * a.x + circleR * Mathf.Sin(degree) * b.x;
                     circleXYZFirst.y = cornerPoints[j - 1].y + circleR * Mathf.Cos(degree) * a.y + circleR * Mathf.Sin(degree) * b.y;
@@ -289,7 +290,7 @@ public class drawPipe : MonoBehaviour
                 // 8 new vertices per segment: 8 + 11·8 = 96.
                 degree = 0;
                 num = 0;
-                while (degree < 2 * Mathf.PI)
+                while (degree < 2 * Mathf.PI - 0.01f)
                 {
                     _Vertices[num] = _Vertices[num + 8];
                     degree = degree + Mathf.PI / 4;
@@ -301,7 +302,7 @@ public class drawPipe : MonoBehaviour
             degree = 0;
             int num_Num = 8;
             
-            while (degree < 2 * Mathf.PI)
+            while (degree < 2 * Mathf.PI - 0.01f)
             {
                 circleXYZNext.x = cornerPoints[j].x + circleR * Mathf.Cos(degree) * a.x + circleR * Mathf.Sin(degree) * b.x;
                 circleXYZNext.y = cornerPoints[j].y + circleR * Mathf.Cos(degree) * a.y + circleR * Mathf.Sin(degree) * b.y;

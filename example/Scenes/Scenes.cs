@@ -17,7 +17,7 @@ public static class Scenes
             Empty,              // 5 Zhuagui
             Empty,              // 6 Cube
             Empty,              // 7 Basketball
-            Empty,              // 8 DrawLine
+            Scene8DrawLine.Build, // 8 DrawLine: drawing in the air, the colour picker, drawPipe
             Empty,              // 9 Tools
         });
     }
