@@ -252,5 +252,10 @@ public class ScanImageController : MonoBehaviour
         }
         isLost = isshow;
         FitToScanOverlay.SetActive(isLost);
+        // The overlay comes back when no recognised image is tracked any more.
+        if (isLost && OnLostImage != null)
+        {
+            OnLostImage();
+        }
     }
 }

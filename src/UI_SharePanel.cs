@@ -26,7 +26,7 @@ public class UI_SharePanel : UI_BasePanel
     [SerializeField]
     private Button failButton;
 
-    private string tempButtonName;
+    private string tempButtonName = string.Empty;
 
     void Start()
     {
@@ -50,6 +50,7 @@ public class UI_SharePanel : UI_BasePanel
 
     private void OnShareClick(string buttonName)
     {
+        tempButtonName = buttonName;
     }
 
     private void OnComfirmShareClick()

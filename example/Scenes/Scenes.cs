@@ -11,8 +11,8 @@ public static class Scenes
         {
             Scene0Main.Build,   // 0 Main: the launcher and the kept managers
             Empty,              // 1 ARMain
-            Empty,              // 2 ScanPlane
-            Empty,              // 3 ScanImage
+            Scene2ScanPlane.Build, // 2 ScanPlane
+            Scene3ScanImage.Build, // 3 ScanImage
             Empty,              // 4 Shoot
             Empty,              // 5 Zhuagui
             Empty,              // 6 Cube
