@@ -1,6 +1,6 @@
 // Scene 0, Main: the launcher (an id field and a start button) and the managers that the app keeps
 // across scene loads: GameManager (with the debug overlay TestUI), SDKManager (the host's messages),
-// ExceptionLog with its dialog panel, AudioPlayer with its two sources.
+// ExceptionLog with its dialog panel, AudioPlayer with its sources (music, two effects).
 using HedgehogTeam.EasyTouch;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,6 +15,7 @@ public static class Scene0Main
         var audio = Kit.Obj("AudioPlayer");
         audio.Add<AudioSource>();
         audio.AddComponent<AudioSource>();
+        audio.AddComponent<AudioSource>(); // a second effect source: a game's end sound plays while its tap sound still does
         audio.Add<AudioPlayer>();
 
         var log = Kit.Obj("ExceptionLog");

@@ -13,8 +13,8 @@ public static class Scenes
             Empty,              // 1 ARMain
             Empty,              // 2 ScanPlane
             Empty,              // 3 ScanImage
-            Empty,              // 4 Shoot
-            Empty,              // 5 Zhuagui
+            Scene4Shoot.Build,  // 4 Shoot (bat)
+            Scene5Zhuagui.Build, // 5 Zhuagui
             Empty,              // 6 Cube
             Empty,              // 7 Basketball
             Empty,              // 8 DrawLine
