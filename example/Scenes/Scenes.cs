@@ -15,6 +15,10 @@ public static class Scenes
             Scene3ScanImage.Build, // 3 ScanImage
             Empty,              // 4 Shoot
             Empty,              // 5 Zhuagui
+            Empty,              // 2 ScanPlane
+            Empty,              // 3 ScanImage
+            Scene4Shoot.Build,  // 4 Shoot (bat)
+            Scene5Zhuagui.Build, // 5 Zhuagui
             Empty,              // 6 Cube
             Empty,              // 7 Basketball
             Scene8DrawLine.Build, // 8 DrawLine: drawing in the air, the colour picker, drawPipe
