@@ -15,8 +15,8 @@ public static class Scenes
             Empty,              // 3 ScanImage
             Empty,              // 4 Shoot
             Empty,              // 5 Zhuagui
-            Empty,              // 6 Cube
-            Empty,              // 7 Basketball
+            Scene6Cube.Build,   // 6 Cube
+            Scene7Basketball.Build, // 7 Basketball
             Empty,              // 8 DrawLine
             Empty,              // 9 Tools
         });

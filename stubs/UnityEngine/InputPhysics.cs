@@ -200,7 +200,9 @@ namespace UnityEngine
         [field: SerializeField] public float mass { get; set; } = 1;
         [field: SerializeField] public float drag { get; set; }
         [field: SerializeField] public bool useGravity { get; set; } = true;
-        [field: SerializeField] public bool isKinematic { get; set; }
+        [SerializeField] bool m_IsKinematic;
+        // A kinematic body only follows its transform: becoming kinematic drops its velocity, as in Unity.
+        public bool isKinematic { get => m_IsKinematic; set { m_IsKinematic = value; if (value) velocity = angularVelocity = Vector3.zero; } }
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
 
