@@ -22,6 +22,9 @@ public static class Scenes
             Empty,              // 6 Cube
             Empty,              // 7 Basketball
             Scene8DrawLine.Build, // 8 DrawLine: drawing in the air, the colour picker, drawPipe
+            Scene6Cube.Build,   // 6 Cube
+            Scene7Basketball.Build, // 7 Basketball
+            Empty,              // 8 DrawLine
             Empty,              // 9 Tools
         });
     }
