@@ -13,18 +13,11 @@ public static class Scenes
             Empty,              // 1 ARMain
             Scene2ScanPlane.Build, // 2 ScanPlane
             Scene3ScanImage.Build, // 3 ScanImage
-            Empty,              // 4 Shoot
-            Empty,              // 5 Zhuagui
-            Empty,              // 2 ScanPlane
-            Empty,              // 3 ScanImage
             Scene4Shoot.Build,  // 4 Shoot (bat)
             Scene5Zhuagui.Build, // 5 Zhuagui
-            Empty,              // 6 Cube
-            Empty,              // 7 Basketball
-            Scene8DrawLine.Build, // 8 DrawLine: drawing in the air, the colour picker, drawPipe
             Scene6Cube.Build,   // 6 Cube
             Scene7Basketball.Build, // 7 Basketball
-            Empty,              // 8 DrawLine
+            Scene8DrawLine.Build, // 8 DrawLine: drawing in the air, the colour picker, drawPipe
             Empty,              // 9 Tools
         });
     }
