@@ -10,7 +10,7 @@ public static class Scenes
         SceneManager.BuildList.AddRange(new System.Action[]
         {
             Scene0Main.Build,   // 0 Main: the launcher and the kept managers
-            Empty,              // 1 ARMain
+            Scene1ARMain.Build, // 1 ARMain: the model browser, models placed on a plane
             Empty,              // 2 ScanPlane
             Empty,              // 3 ScanImage
             Empty,              // 4 Shoot
