@@ -1,4 +1,5 @@
-// Jobs 4-9: scene 1 (ARMain): the model browser, downloading and selecting models, the tutorials.
+// Jobs 4-9: scene 1 (ARMain): the model browser, downloading and selecting models, placing and handling them on a
+// plane, favourites, the tutorials.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -148,5 +149,160 @@ public class ARMainTests
         var r = Launch("screen");
         Assert.Contains("text SearchingText: 请移动手机寻找平面", r.Screen());
         Assert.Equal(DetectedPlaneFindingMode.Horizontal, ScanPlaneController.Instance.GetComponent<ARCoreSession>().SessionConfig.PlaneFindingMode);
+    }
+
+    // Selects the model id from the list and taps the floor at screen x (the plane at y -1, 2.5 m ahead).
+    static string[] Place(string id, int x) => new[] { "click 动物", "wait 0.5", "click " + id, "wait 0.2", $"tap {x} 300", "wait 0.5" };
+    static Runner OnPlane(params string[] lines) => Launch(new[] { "plane 0 -1 2.5", "wait 0.2" }.Concat(lines).ToArray());
+    static GameObject[] Placed => GameObject.FindGameObjectsWithTag("Player");
+    static GameObject Model(string id) => Placed.First(g => g.name == id);
+    static string Tap(string id)
+    {
+        var p = Camera.main.WorldToScreenPoint(Model(id).GetComponent<Collider>().bounds.center);
+        return $"tap {p.x:0} {p.y:0}";
+    }
+
+    [Fact]
+    public void ATapOnTheTrackedPlanePlacesTheSelectedModelFacingTheCamera()
+    {
+        var r = Launch("click 动物", "wait 0.5", "click 101", "wait 0.2", "screen");
+        Assert.Contains("text SearchingText: 请移动手机寻找平面", r.Screen());
+        r.Run("plane 0 -1 2.5", "wait 0.2", "screen");
+        Assert.DoesNotContain(r.Screen(), l => l.StartsWith("text SearchingText"));
+        Assert.Contains("text OperationTipsText: 点击平面放置模型", r.Screen());
+
+        r.Run("tap 540 300", "wait 0.1");
+        var m = Model("101");
+        Assert.True(m.GetComponent<PlayerController>() != null && m.transform.parent.GetComponent<Anchor>() != null);
+        Assert.Equal(new Vector3(0, -1, 2.52f), m.transform.position, new Tolerance());
+        Assert.Equal(-1, m.transform.forward.z, 3);
+        Assert.True(r.Logged("UnityLog:实例化了模型:101"));
+        var sound = m.GetComponent<AudioSource>();
+        Assert.True(sound.isPlaying && sound.clip.length == 0.5f);
+        Assert.False(Shown("ARGenerators") || Shown("OperationTips"));
+        Assert.Null(Ctrl.CurrentSelectModel);
+
+        r.Run("tap 700 300", "wait 0.5");
+        Assert.Single(Placed);
+        r.Run("plane lost", "wait 0.2");
+        Assert.False(m.activeInHierarchy);
+        r.Run("plane back", "wait 0.2");
+        Assert.True(m.activeInHierarchy);
+    }
+
+    [Fact]
+    public void TapsWithNothingSelectedOverUIOrOnThePlanesBackPlaceNothing()
+    {
+        var r = OnPlane("tap 540 300", "wait 0.5", "click 动物", "wait 0.5", "click 101", "wait 0.2", "tap 200 800", "wait 0.5",
+            "camera 0 -2 0 0 -30", "tap 540 1200", "wait 0.5");
+        Assert.Empty(Placed);
+        Assert.True(r.Logged("Hit at back of the current DetectedPlane"));
+        Assert.Equal("101", Ctrl.CurrentSelectModel.name);
+    }
+
+    [Fact]
+    public void LosingThePlaneAndGettingItBackAreReportedOncePerLoss()
+    {
+        var r = OnPlane();
+        int lost = 0, back = 0;
+        ScanPlaneController.Instance.OnLostPlane += () => lost++;
+        ScanPlaneController.Instance.OnPlaneRecover += () => back++;
+        r.Run("plane lost", "wait 1", "plane back", "wait 1", "plane lost", "wait 0.5");
+        Assert.Equal((2, 1), (lost, back));
+    }
+
+    [Fact]
+    public void PlacedModelsAreChosenScaledTurnedDraggedWalkedAndDeleted()
+    {
+        var r = OnPlane(Place("101", 540).Concat(Place("102", 900)).ToArray());
+        Assert.Equal("102", Ctrl.CurrentPlayer.name);
+        r.Run(Tap("101"), "wait 0.5", "pinch 50", "twist 30");
+        Transform a = Model("101").transform, b = Model("102").transform;
+        Assert.Equal("101", Ctrl.CurrentPlayer.name);
+        Assert.Equal(1.5f, a.localScale.x, 3);
+        Assert.Equal(1f, b.localScale.x);
+        Assert.Equal(150, a.eulerAngles.y, 1);
+        r.Run("drag 540 465 700 465");
+        Assert.True(a.position.x > 0.3f && a.position.y == -1);
+
+        float x = a.position.x;
+        Input.SetTouches(new Touch { position = new Vector2(260, 800), phase = TouchPhase.Began });
+        for (int i = 0; i < 30; i++) { r.Frame(); Input.SetTouches(new Touch { position = new Vector2(260, 800), phase = TouchPhase.Stationary }); }
+        Assert.Equal(2, a.GetComponent<Animator>().GetInteger("animation"));
+        Assert.Equal(x + 0.75f, a.position.x, 1);
+        r.Run("wait 20");
+        Assert.Equal(0, a.GetComponent<Animator>().GetInteger("animation"));
+        r.Run("wait 0.6");
+        Assert.Equal(5, a.GetComponent<Animator>().GetInteger("animation"));
+
+        r.Run(Tap("101"), Tap("101"), "wait 0.5", "screen");
+        Assert.Contains("text Dialog01Text: 确定删除这个模型?", r.Screen());
+        r.Run("click Dialog01Cancel", Tap("101"), Tap("101"), "wait 0.5", "click Dialog01Confirm", "wait 0.1");
+        Assert.Equal("102", Placed.Single().name);
+        r.Run("click ClearButton", "wait 0.1");
+        Assert.Empty(Placed);
+    }
+
+    [Fact]
+    public void PinchingIsClampedFromHalfToThreeTimes()
+    {
+        var r = OnPlane(Place("101", 540));
+        var t = Model("101").transform;
+        r.Run("pinch 500");
+        Assert.Equal(3f, t.localScale.x);
+        r.Run("pinch -150", "pinch -150");
+        Assert.Equal(0.5f, t.localScale.x);
+    }
+
+    [Fact]
+    public void CollectButtonsFlipTheFavouriteAndTheFavouritesListFollows()
+    {
+        var r = OnPlane(Place("102", 540).Concat(new[] { "screen" }).ToArray());
+        Assert.Contains("button Btn_UnC", r.Screen());
+        r.Run("click CollectListButton", "wait 0.2", "screen");
+        Assert.True(Shown("IconsPanel") && !r.Screen().Contains("button 102"));
+        r.Run("click Btn_UnC", "wait 0.2", "screen");
+        Assert.True(r.Logged("收藏操作结果:102,true") && Models()["102"].isCollected);
+        Assert.Contains("button Btn_Collect", r.Screen());
+        Assert.Contains("button 102", r.Screen());
+        r.Run("click Btn_Collect", "wait 0.2", "screen");
+        Assert.False(Models()["102"].isCollected);
+        Assert.DoesNotContain("button 102", r.Screen());
+        r.Run("click 动物", "wait 0.2", "click Btn_UnC", "wait 0.2", "screen");
+        Assert.Single(r.Screen(), l => l.Contains("添加了102"));
+    }
+
+    [Fact]
+    public void CollectIsSentOnlyOnAChangeAndTheFavouritesListHoldsAModelOnce()
+    {
+        var r = OnPlane(Place("102", 540));
+        Ctrl.OnCollectClick(false);
+        Assert.False(r.Logged("收藏操作结果"));
+        r.Run("click CollectListButton", "wait 0.2",
+            "send SDKManager sendCollectModelsInfo [{\"mId\":\"102\",\"mPName\":\"Cat\",\"sUrl\":\"\",\"mPath\":\"/x/\",\"collect\":\"true\"}]",
+            "click Btn_UnC", "wait 0.2", "screen");
+        Assert.True(Models()["102"].isCollected);
+        Assert.Single(r.Screen(), "button 102");
+    }
+
+    [Fact]
+    public void WithThePromptTeachingPanelAStepsThroughItsPagesAfterTheFirstPlacement()
+    {
+        var r = TestKit.Start(new[] { "send SDKManager showPrompt show", "send SDKManager sendSceneId 1", "wait 0.2", "plane 0 -1 2.5" }
+            .Concat(Place("101", 540)).ToArray());
+        var panel = Get<UI_TeachPanelTypeA>("TeachPanelA");
+        bool over = false;
+        panel.OnTeachOver += () => over = true;
+        Assert.True(Shown("Step1"));
+        r.Run("click NextButton", "wait 0.5", "click NextButton", "wait 0.5");
+        Assert.True(Shown("Step3") && !Shown("Step2"));
+        r.Run("click NextButton", "wait 0.5");
+        Assert.True(over && !Shown("TeachPanelA"));
+    }
+
+    class Tolerance : IEqualityComparer<Vector3>
+    {
+        public bool Equals(Vector3 a, Vector3 b) => (a - b).magnitude < 0.01f;
+        public int GetHashCode(Vector3 v) => 0;
     }
 }

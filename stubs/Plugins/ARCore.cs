@@ -128,7 +128,7 @@ namespace GoogleARCore
             float best = float.PositiveInfinity;
             foreach (DetectedPlane p in Device.all.OfType<DetectedPlane>())
             {
-                if (!p.reported || p.TrackingState != TrackingState.Tracking || !Device.Visible(p) || ray.direction.y > -1e-6f) continue;
+                if (!p.reported || p.TrackingState != TrackingState.Tracking || !Device.Visible(p) || MathF.Abs(ray.direction.y) < 1e-6f) continue;
                 Vector3 c = p.CenterPose.position;
                 float d = (c.y - ray.origin.y) / ray.direction.y;
                 Vector3 at = ray.GetPoint(d);
