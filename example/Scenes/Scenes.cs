@@ -10,7 +10,7 @@ public static class Scenes
         SceneManager.BuildList.AddRange(new System.Action[]
         {
             Scene0Main.Build,   // 0 Main: the launcher and the kept managers
-            Empty,              // 1 ARMain
+            Scene1ARMain.Build, // 1 ARMain: the model browser, placing and handling models
             Scene2ScanPlane.Build, // 2 ScanPlane
             Scene3ScanImage.Build, // 3 ScanImage
             Scene4Shoot.Build,  // 4 Shoot (bat)
