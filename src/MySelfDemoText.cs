@@ -87,7 +87,7 @@ public class MySelfDemoText : MonoBehaviour
 */
     void OnBtnResume()
     {
-        ShareREC.StopRecorder();
+        ShareREC.ResumeRecorder();
         text.text = "暂停";
     }
 

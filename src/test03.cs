@@ -53,6 +53,13 @@ public class test03 : MonoBehaviour {
         transform.rotation = Quaternion.Euler(rotation.x, rotation.y - g.twistAngle, rotation.z);
     }
 
+    // The events are static: a destroyed model must leave them, or a reloaded scene answers each gesture twice.
+    void OnDestroy()
+    {
+        EasyTouch.On_SimpleTap -= OnTap; EasyTouch.On_DoubleTap -= OnDoubleTap; EasyTouch.On_Pinch -= OnPinch;
+        EasyTouch.On_PinchEnd -= OnPinchEnd; EasyTouch.On_Twist -= OnTwist; EasyTouch.On_TwistEnd -= OnPinchEnd;
+    }
+
 	// Update is called once per frame
 	void Update () {
 		

@@ -18,7 +18,7 @@ public static class Scenes
             Empty,              // 6 Cube
             Empty,              // 7 Basketball
             Empty,              // 8 DrawLine
-            Empty,              // 9 Tools
+            Scene9Tools.Build,  // 9 Tools: the remaining components, the helpers, the debug and demo scripts
         });
     }
 

@@ -44,6 +44,7 @@ namespace cn.sharerec
         }
 
         public static void PauseRecorder() => paused = recording;
+        public static void ResumeRecorder() => paused = false;
 
         public static void StopRecorder()
         {

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's camera (UnityEngine.Camera): a perspective projection from the camera's
 // transform (looking along +Z, screen origin bottom-left in pixels); Render only fills the target texture, as nothing is drawn.
+using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -20,6 +21,26 @@ namespace UnityEngine
         public float aspect => (float)pixelWidth / pixelHeight;
 
         public void Render() => targetTexture?.Fill(backgroundColor);
+
+        // After LateUpdate each camera's enabled scripts get OnRenderImage(source, destination) in order, each one's
+        // destination the next one's source; the first source is the frame (the background colour, nothing drawn).
+        static readonly List<RenderTexture> chain = new List<RenderTexture>();
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Init() => Engine.LateTick += () =>
+        {
+            foreach (var c in Engine.All<Camera>().ToList())
+            {
+                var scripts = c.GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled && Engine.FindMethod(m.GetType(), "OnRenderImage", 2) != null).ToList();
+                if (scripts.Count == 0) continue;
+                var active = RenderTexture.active;
+                while (chain.Count <= scripts.Count) chain.Add(null);
+                for (int i = 0; i <= scripts.Count; i++)
+                    if (chain[i] == null || chain[i].width != c.pixelWidth || chain[i].height != c.pixelHeight) chain[i] = new RenderTexture(c.pixelWidth, c.pixelHeight, 24);
+                chain[0].Fill(c.backgroundColor);
+                for (int i = 0; i < scripts.Count; i++) Engine.Send(scripts[i], "OnRenderImage", chain[i], chain[i + 1]);
+                RenderTexture.active = active;
+            }
+        };
 
         float TanHalf => Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
