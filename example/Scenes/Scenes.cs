@@ -18,7 +18,7 @@ public static class Scenes
             Scene6Cube.Build,   // 6 Cube
             Scene7Basketball.Build, // 7 Basketball
             Scene8DrawLine.Build, // 8 DrawLine: drawing in the air, the colour picker, drawPipe
-            Empty,              // 9 Tools
+            Scene9Tools.Build,  // 9 Tools: the remaining components, helpers and debug scripts
         });
     }
 
