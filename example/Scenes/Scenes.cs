@@ -21,11 +21,4 @@ public static class Scenes
             Scene9Tools.Build,  // 9 Tools: the remaining components, helpers and debug scripts
         });
     }
-
-    // A scene not built yet: its camera and event system.
-    static void Empty()
-    {
-        Kit.MainCamera();
-        Kit.EventSystem();
-    }
 }
