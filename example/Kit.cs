@@ -2,6 +2,7 @@
 // Positions of UI objects are their centres, in pixels from the parent's bottom-left corner.
 using System;
 using System.Reflection;
+using GoogleARCore;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -52,6 +53,16 @@ public static class Kit
         var g = Obj(name, parent);
         g.tag = "MainCamera";
         return g.AddComponent<Camera>();
+    }
+
+    // The ARCore device: an enabled session whose config holds an augmented image database.
+    public static GameObject ArDevice()
+    {
+        var config = ScriptableObject.CreateInstance<ARCoreSessionConfig>();
+        config.AugmentedImageDatabase = ScriptableObject.CreateInstance<AugmentedImageDatabase>();
+        var device = Obj("ARCore Device");
+        device.Add<ARCoreSession>(("SessionConfig", config));
+        return device;
     }
 
     public static GameObject EventSystem() => Obj("EventSystem").Add<EventSystem>().gameObject;

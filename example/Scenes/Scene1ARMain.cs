@@ -29,10 +29,7 @@ public static class Scene1ARMain
     public static void Build()
     {
         // The AR camera rig: the session (plane finding set by ScanPlaneController), plane surfaces, the phone's camera.
-        var rig = Kit.Obj("ARCore Device");
-        var config = ScriptableObject.CreateInstance<ARCoreSessionConfig>();
-        config.AugmentedImageDatabase = ScriptableObject.CreateInstance<AugmentedImageDatabase>();
-        rig.Add<ARCoreSession>().SessionConfig = config;
+        var rig = Kit.ArDevice();
         Kit.MainCamera("First Person Camera", rig.transform);
         var generators = Kit.Obj("ARGenerators", active: false);
         rig.Add<ARSurfaceManager>(("m_surfaceMaterial", new Material(Shader.Find("Unlit/Transparent"))));

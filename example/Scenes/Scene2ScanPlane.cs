@@ -28,10 +28,7 @@ public static class Scene2ScanPlane
     // The ARCore device: the session (its config with an image database) and the first person camera.
     internal static GameObject Rig()
     {
-        var device = Kit.Obj("ARCore Device");
-        var config = ScriptableObject.CreateInstance<ARCoreSessionConfig>();
-        config.AugmentedImageDatabase = ScriptableObject.CreateInstance<AugmentedImageDatabase>();
-        device.Add<ARCoreSession>(("SessionConfig", config));
+        var device = Kit.ArDevice();
         Kit.MainCamera("First Person Camera", device.transform);
         Kit.Obj("EasyTouch").Add<EasyTouch>();
         Kit.EventSystem();

@@ -9,10 +9,7 @@ public static class Scene6Cube
     // first-person camera, held pointing 30° down at the floor; the plane visuals and the searching hint.
     public static Camera ArRig()
     {
-        var config = ScriptableObject.CreateInstance<ARCoreSessionConfig>();
-        config.AugmentedImageDatabase = ScriptableObject.CreateInstance<AugmentedImageDatabase>();
-        var device = Kit.Obj("ARCore Device");
-        device.Add<ARCoreSession>(("SessionConfig", config));
+        var device = Kit.ArDevice();
         var cam = Kit.MainCamera("First Person Camera", device.transform);
         cam.transform.localRotation = Quaternion.Euler(30, 0, 0);
         var hint = Kit.UI("SearchingForPlane", Kit.Canvas("ScanCanvas"), 540, 960, 1080, 1920, active: false);

@@ -47,10 +47,8 @@ public static class Scene9Tools
         Kit.EventSystem();
         Kit.Obj("Directional Light").transform.rotation = Quaternion.Euler(50, -30, 0);
 
-        var config = ScriptableObject.CreateInstance<ARCoreSessionConfig>();
-        config.AugmentedImageDatabase = ScriptableObject.CreateInstance<AugmentedImageDatabase>();
-        var device = Kit.Obj("ARCore Device");
-        var session = device.Add<ARCoreSession>(("SessionConfig", config));
+        var device = Kit.ArDevice();
+        var session = device.GetComponent<ARCoreSession>();
         var scan = device.Add<ARCoreSessionController>();
         Kit.Obj("ARSurfaceManager").Add<ARSurfaceManager>(("m_surfaceMaterial", new Material(Shader.Find("Unlit/Transparent"))));
 

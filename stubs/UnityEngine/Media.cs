@@ -259,11 +259,12 @@ namespace UnityEngine
                 error = "Cannot resolve destination host";
                 return null;
             }
-            string path = url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
+            string path = LocalPath(url);
             if (File.Exists(path)) return File.ReadAllBytes(path);
             error = "Cannot connect to destination host (file not found: " + path + ")";
             return null;
         }
+        internal static string LocalPath(string url) => url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
     }
 
     public sealed class WWW : CustomYieldInstruction

@@ -274,8 +274,7 @@ namespace UnityEngine.Video
         public bool isPlaying { get; private set; }
         public void Play()
         {
-            string path = url ?? "";
-            if (path.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) path = Uri.UnescapeDataString(path.Substring(7));
+            string path = Fetcher.LocalPath(url ?? "");
             if (File.Exists(path)) isPlaying = true;
             else Debug.LogError("VideoPlayer cannot play url: " + path + " (file not found)");
         }
