@@ -13,7 +13,6 @@ namespace GoogleARCore
     public enum TrackableQueryFilter { All, New, Updated }
     [Flags] public enum TrackableHitFlags { None = 0, PlaneWithinPolygon = 1, PlaneWithinBounds = 2, PlaneWithinInfinity = 4, FeaturePoint = 8, Default = PlaneWithinPolygon | FeaturePoint }
     public enum DetectedPlaneFindingMode { Disabled, Horizontal, Vertical, HorizontalAndVertical }
-    public enum DetectedPlaneType { HorizontalUpwardFacing, HorizontalDownwardFacing, Vertical }
     public enum ApkAvailabilityStatus { UnknownError, UnknownChecking, UnsupportedDeviceNotCapable, SupportedNotInstalled, SupportedApkTooOld, SupportedInstalled }
 
     // Host-facing (stand-in only): what the phone's camera sees. Changes show from the next frame on.
@@ -175,7 +174,6 @@ namespace GoogleARCore
         public Pose CenterPose { get; internal set; }
         public float ExtentX => 2;
         public float ExtentZ => 2;
-        public DetectedPlaneType PlaneType => DetectedPlaneType.HorizontalUpwardFacing;
 
         public void GetBoundaryPolygon(List<Vector3> boundaryPolygonPoints)
         {
@@ -206,16 +204,13 @@ namespace GoogleARCore
     {
         public AsyncTask(T result) { Result = result; }
         public T Result { get; }
-        public bool IsComplete => true;
         public CustomYieldInstruction WaitForCompletion() => new Done();
         sealed class Done : CustomYieldInstruction { public override bool keepWaiting => false; }
     }
 
     public class ARCoreSessionConfig : ScriptableObject
     {
-        public bool MatchCameraFramerate = true;
         public DetectedPlaneFindingMode PlaneFindingMode = DetectedPlaneFindingMode.HorizontalAndVertical;
-        public bool EnableLightEstimation = true;
         public AugmentedImageDatabase AugmentedImageDatabase;
     }
 

@@ -14,7 +14,6 @@ namespace UnityEngine
         [field: SerializeField] public RenderTexture targetTexture { get; set; }
 
         public static Camera main => Engine.All<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
-        public static Camera[] allCameras => Engine.All<Camera>().ToArray();
 
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;

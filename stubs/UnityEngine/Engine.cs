@@ -77,7 +77,7 @@ namespace UnityEngine
             destroys.Clear();
             deferring = 0;
             SceneManager.active = SceneManager.pending = -1;
-            Time.time = Time.realtimeSinceStartup = Time.levelLoadTime = 0;
+            Time.time = Time.realtimeSinceStartup = 0;
             Time.frameCount = 0;
             Time.timeScale = 1;
             QuitRequested = false;
@@ -91,7 +91,6 @@ namespace UnityEngine
             SceneManager.pending = -1;
             foreach (var r in roots.ToList()) if (!r.kept) DestroyNow(r);
             SceneManager.active = index;
-            Time.levelLoadTime = Time.time;
             Building(SceneManager.BuildList[index]);
         }
 

@@ -26,11 +26,9 @@ namespace UnityEngine.Events
         // Stand-in only (scene builders): the inspector wiring "target.methodName" (with a fixed argument, converted to the parameter type, when given).
         public void AddPersistentListener(Object target, string methodName, string argument = null) =>
             m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
         protected void Add(Delegate d) => m_Runtime.Add(d);
         protected void Remove(Delegate d) => m_Runtime.Remove(d);
-        public void RemoveAllListeners() => m_Runtime.Clear();
 
         protected void Fire(object[] args)
         {

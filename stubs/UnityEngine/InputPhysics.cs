@@ -85,7 +85,6 @@ namespace UnityEngine
         public static bool GetButtonUp(string buttonName) => GetMouseButtonUp(Button(buttonName));
 
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key) || key == KeyCode.Mouse0 && Down;
-        public static bool GetKey(KeyCode key) => keysDown.Contains(key) || key == KeyCode.Mouse0 && Held;
     }
 
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
@@ -213,8 +212,6 @@ namespace UnityEngine
                 : mode == ForceMode.Impulse ? force * (1f / mass) : force;
         }
 
-        public void MovePosition(Vector3 position) => transform.position = position;
-        public void MoveRotation(Quaternion rotation) => transform.rotation = rotation;
 
         internal void Integrate(float dt)
         {

@@ -52,7 +52,6 @@ namespace UnityEngine
 
         public Color GetPixel(int x, int y) => Px(x, y);
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < w && y < h) px[y * w + x] = Fit(color); }
-        public Color[] GetPixels() => (Color[])px.Clone();
         public void SetPixels(Color[] colors)
         {
             if (colors.Length < px.Length) throw new ArgumentException("Array size must be at least width*height");
@@ -174,7 +173,6 @@ namespace UnityEngine
         public Material(Shader shader) { this.shader = shader; name = shader?.name; }
         public Material(Material source) { shader = source.shader; name = source.name; foreach (var p in source.props) props[p.Key] = p.Value; }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         T Get<T>(string n) => props.TryGetValue(n, out var v) && v is T t ? t : default;
         public void SetColor(string name, Color value) => props[name] = value;
         public Color GetColor(string name) => Get<Color>(name);
@@ -233,7 +231,6 @@ namespace UnityEngine
         [field: SerializeField] public float volume { get; set; } = 1;
         [field: SerializeField] public bool loop { get; set; }
         [field: SerializeField] public bool playOnAwake { get; set; } = true;
-        [field: SerializeField] public bool mute { get; set; }
         float start = -1;
 
         public bool isPlaying => start >= 0 && clip != null && (loop || Time.time - start < clip.length);
@@ -323,7 +320,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler { get; set; }
         public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError => responseCode >= 400;
         public long responseCode { get; private set; }
         public string error { get; private set; }
 

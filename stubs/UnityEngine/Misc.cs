@@ -15,7 +15,6 @@ namespace UnityEngine
         public static object FromJson(string json, Type type) =>
             string.IsNullOrEmpty(json) ? null : JsonSerializer.Deserialize(json, type, options);
 
-        public static string ToJson(object obj) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options);
     }
 
     public delegate void AndroidJavaRunnable();

@@ -10,14 +10,11 @@ namespace UnityEngine
 {
     public sealed class Mesh : Object
     {
-        Vector3[] v = new Vector3[0], n = new Vector3[0];
-        Vector2[] uv0 = new Vector2[0];
+        Vector3[] v = new Vector3[0];
         int[] tri = new int[0];
         public Bounds bounds { get; set; }
         public int vertexCount => v.Length;
         public Vector3[] vertices { get => (Vector3[])v.Clone(); set { v = (Vector3[])value.Clone(); RecalculateBounds(); } }
-        public Vector3[] normals { get => (Vector3[])n.Clone(); set => n = (Vector3[])value.Clone(); }
-        public Vector2[] uv { get => (Vector2[])uv0.Clone(); set => uv0 = (Vector2[])value.Clone(); }
         public int[] triangles
         {
             get => (int[])tri.Clone();
@@ -28,19 +25,11 @@ namespace UnityEngine
                 RecalculateBounds();
             }
         }
-        public void Clear() { v = new Vector3[0]; n = new Vector3[0]; uv0 = new Vector2[0]; tri = new int[0]; bounds = default; }
+        public void Clear() { v = new Vector3[0]; tri = new int[0]; bounds = default; }
         public void RecalculateBounds() => bounds = Renderer.Around(v);
-        public void RecalculateNormals()
-        {
-            n = new Vector3[v.Length];
-            for (int i = 0; i + 2 < tri.Length; i += 3)
-            {
-                Vector3 f = Vector3.Cross(v[tri[i + 1]] - v[tri[i]], v[tri[i + 2]] - v[tri[i]]);
-                n[tri[i]] += f; n[tri[i + 1]] += f; n[tri[i + 2]] += f;
-            }
-            for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
-        }
-        internal Mesh Copy() => new Mesh { name = name + " Instance", v = v, n = n, uv0 = uv0, tri = tri, bounds = bounds };
+        // Normals only serve lighting, and nothing is drawn here.
+        public void RecalculateNormals() { }
+        internal Mesh Copy() => new Mesh { name = name + " Instance", v = v, tri = tri, bounds = bounds };
     }
 
     public sealed class MeshFilter : Component
@@ -68,7 +57,6 @@ namespace UnityEngine
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
         internal override bool IsEnabled => m_Enabled;
-        public bool isVisible => visible.Contains(this);
         public Material sharedMaterial { get => m_Materials.Length > 0 ? m_Materials[0] : null; set => m_Materials = new[] { value }; }
         // The first get makes this renderer's own copy, as Unity does.
         public Material material
@@ -136,13 +124,10 @@ namespace UnityEngine
     public sealed class LineRenderer : Renderer
     {
         [SerializeField] Vector3[] m_Positions = new Vector3[0];
-        [field: SerializeField] public Color startColor { get; set; } = Color.white;
-        [field: SerializeField] public Color endColor { get; set; } = Color.white;
         [field: SerializeField] public float startWidth { get; set; } = 1;
         [field: SerializeField] public float endWidth { get; set; } = 1;
         [field: SerializeField] public bool useWorldSpace { get; set; } = true;
         public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, Math.Max(0, value)); }
-        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
         public void SetPositions(Vector3[] positions) => Array.Copy(positions, m_Positions, Math.Min(positions.Length, m_Positions.Length));
         public int GetPositions(Vector3[] positions)
         {
@@ -227,10 +212,8 @@ namespace UnityEngine
         public int GetInteger(string name) => Get<int>(name);
         public void SetFloat(string name, float value) => Set(name, value);
         public float GetFloat(string name) => Get<float>(name);
-        public void SetBool(string name, bool value) => Set(name, value);
         public bool GetBool(string name) => Get<bool>(name);
         public void SetTrigger(string name) => Set(name, true);
-        public void ResetTrigger(string name) => Set(name, false);
         public void Play(string stateName) => CurrentState = stateName;
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
             string.IsNullOrEmpty(CurrentState) ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo(new AnimationClip { name = CurrentState, length = 1 }) };

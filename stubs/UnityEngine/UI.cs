@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         [field: SerializeField] public RenderMode renderMode { get; set; }
         [field: SerializeField] public int sortingOrder { get; set; }
-        [field: SerializeField] public Camera worldCamera { get; set; }
         public bool isRootCanvas => Nearest(transform.parent) == null;
         internal static Canvas Nearest(Transform t)
         {
@@ -162,7 +161,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         [SerializeField] bool m_Interactable = true;
-        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public virtual bool IsInteractable() => m_Interactable;
     }
 
@@ -180,12 +178,10 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         [SerializeField] string m_Text = "";
-        [SerializeField] Text m_TextComponent;
-        public Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
         public string text
         {
             get => m_Text;
-            set { m_Text = value ?? ""; if (m_TextComponent != null) m_TextComponent.text = m_Text; }
+            set => m_Text = value ?? "";
         }
         // Stand-in only (host): the user selects the field and types text into it.
         public void Type(string text)
@@ -197,22 +193,20 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
-        [SerializeField] RectTransform m_Content, m_Viewport;
+        [SerializeField] RectTransform m_Content;
         [SerializeField] bool m_Horizontal = true, m_Vertical = true;
         public RectTransform content { get => m_Content; set => m_Content = value; }
-        public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
         public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
         public bool vertical { get => m_Vertical; set => m_Vertical = value; }
 
         // 0: content's left (bottom) edge at the view's; 1: its right (top) edge at the view's.
         public float horizontalNormalizedPosition { get => GetNormalized(0); set => SetNormalized(0, value); }
-        public float verticalNormalizedPosition { get => GetNormalized(1); set => SetNormalized(1, value); }
 
         bool Extent(int axis, out float contentMin, out float viewMin, out float hidden)
         {
             contentMin = viewMin = hidden = 0;
             if (m_Content == null) return false;
-            Rect c = m_Content.ScreenRect(), v = (m_Viewport != null ? m_Viewport : (RectTransform)transform).ScreenRect();
+            Rect c = m_Content.ScreenRect(), v = ((RectTransform)transform).ScreenRect();
             contentMin = axis == 0 ? c.xMin : c.yMin;
             viewMin = axis == 0 ? v.xMin : v.yMin;
             hidden = axis == 0 ? c.width - v.width : c.height - v.height;
