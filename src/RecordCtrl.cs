@@ -228,7 +228,7 @@ public class RecordCtrl : MonoBehaviour
             return;
         }
 
-        string photoName = DateTime.Now.ToString("MMddHHmmssms");
+        string photoName = DateTime.Now.ToString("MMddHHmmssfff");
         Rect rect = new Rect(0, 0, Screen.width, Screen.height);
 
         Texture2D ScreenShot = ScreenShotTools.CaptureScreen(Camera.main, rect);

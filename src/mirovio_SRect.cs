@@ -93,7 +93,7 @@ public class mirovio_SRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     private void OnDisable()
     {
         // Returns to the first page at once, so reopening starts on page 0 instead of easing back
-        // from the old position.
+        // from the old position, with the buttons set as on page 0.
         m_targetPos = listPageValue[0];
         nowindex = 0;
         sRect.horizontalNormalizedPosition = m_targetPos;
@@ -101,6 +101,11 @@ public class mirovio_SRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         {
             pagingsPanel.ResetPaging(itemCount);
             pagingsPanel.SetIndex(0);
+        }
+        if (btn_Last != null && btn_Next != null)
+        {
+            btn_Last.gameObject.SetActive(false);
+            btn_Next.gameObject.SetActive(!(itemCount - 1 == 0));
         }
     }
 

@@ -56,8 +56,12 @@ public class test03 : MonoBehaviour {
     // The events are static: a destroyed model must leave them, or a reloaded scene answers each gesture twice.
     void OnDestroy()
     {
-        EasyTouch.On_SimpleTap -= OnTap; EasyTouch.On_DoubleTap -= OnDoubleTap; EasyTouch.On_Pinch -= OnPinch;
-        EasyTouch.On_PinchEnd -= OnPinchEnd; EasyTouch.On_Twist -= OnTwist; EasyTouch.On_TwistEnd -= OnPinchEnd;
+        EasyTouch.On_SimpleTap -= OnTap;
+        EasyTouch.On_DoubleTap -= OnDoubleTap;
+        EasyTouch.On_Pinch -= OnPinch;
+        EasyTouch.On_PinchEnd -= OnPinchEnd;
+        EasyTouch.On_Twist -= OnTwist;
+        EasyTouch.On_TwistEnd -= OnPinchEnd;
     }
 
 	// Update is called once per frame

@@ -17,16 +17,21 @@ public class RecordTests
     static T Panel<T>(string name) where T : Component => Engine.Objects.First(g => g.name == name).GetComponent<T>();
 
     [Fact]
-    public void ShortPressTakesAScreenPhoto()
+    public void ShortPressesTakeScreenPhotosUnderTheirOwnNames()
     {
         var r = ScanGamesTests.Placed();
-        r.Run("hold 540 200 0.2");
-        string photo = Assert.Single(Directory.GetFiles(Data, "mirovio*.png"));
-        Assert.Matches(@"/mirovio\d+\.png$", photo);
-        var tex = new Texture2D(2, 2);
-        Assert.True(tex.LoadImage(File.ReadAllBytes(photo)));
-        Assert.Equal((1080, 1920), (tex.width, tex.height));
-        Assert.Contains("UnityLog:通知安卓拍照/录像了:RESULT_PIC" + photo, Log(r));
+        r.Run("hold 540 200 0.2", "wait 0.3", "hold 540 200 0.2");
+        string[] photos = Directory.GetFiles(Data, "mirovio*.png");
+        Assert.Equal(2, photos.Length);
+        string log = Log(r);
+        foreach (string photo in photos)
+        {
+            Assert.Matches(@"/mirovio\d{13}\.png$", photo);
+            var tex = new Texture2D(2, 2);
+            Assert.True(tex.LoadImage(File.ReadAllBytes(photo)));
+            Assert.Equal((1080, 1920), (tex.width, tex.height));
+            Assert.Contains("UnityLog:通知安卓拍照/录像了:RESULT_PIC" + photo, log);
+        }
     }
 
     [Fact]

@@ -124,6 +124,9 @@ public class ToolsTests
         Assert.Equal(0, scroll.horizontalNormalizedPosition, 2);
         Assert.Equal(Color.white, dots[0].color);
         Assert.Contains("button PromptNext", r.Screen());
+        r.Run("click PromptNext", "click PromptNext", "click PromptClose", "click HelpButton", "screen");
+        Assert.Contains("button PromptNext", r.Screen());
+        Assert.DoesNotContain("button PromptLast", r.Screen());
         r.Run("click PromptClose", "screen");
         Assert.DoesNotContain("button PromptClose", r.Screen());
 
