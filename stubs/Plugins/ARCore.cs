@@ -1,5 +1,5 @@
 // Stand-in for Google ARCore for Unity (GoogleARCore): the AR device is fed by the host through GoogleARCore.Device
-// (planes seen at a point, images seen by name, tracking lost or back); Session, Frame and the trackables report it.
+// (planes seen at a point, lost or back; images seen by name, lost or stopped); Session, Frame and the trackables report it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,7 +20,6 @@ namespace GoogleARCore
     {
         internal static readonly List<Trackable> all = new List<Trackable>();
         internal static readonly List<Trackable> fresh = new List<Trackable>(), updated = new List<Trackable>();
-        public static bool Tracking { get; set; } = true;
 
         [System.Runtime.CompilerServices.ModuleInitializer]
         internal static void Init()
@@ -28,7 +27,7 @@ namespace GoogleARCore
             Engine.EarlyUpdate += Roll;
             Engine.Resetting += () =>
             {
-                all.Clear(); fresh.Clear(); updated.Clear(); Tracking = true;
+                all.Clear(); fresh.Clear(); updated.Clear();
                 ARCoreSession.current = null; ARCoreAndroidLifecycleManager.Instance.m_CachedConfig = null;
             };
         }
@@ -94,7 +93,7 @@ namespace GoogleARCore
 
     public static class Session
     {
-        public static SessionStatus Status => ARCoreSession.current == null ? SessionStatus.None : Device.Tracking ? SessionStatus.Tracking : SessionStatus.LostTracking;
+        public static SessionStatus Status => ARCoreSession.current == null ? SessionStatus.None : SessionStatus.Tracking;
 
         public static void GetTrackables<T>(List<T> trackables, TrackableQueryFilter filter = TrackableQueryFilter.All) where T : Trackable
         {
@@ -218,7 +217,6 @@ namespace GoogleARCore
     public class AugmentedImageDatabaseEntry
     {
         public string Name;
-        public float Width;
         public Texture2D Texture;
     }
 
@@ -228,10 +226,10 @@ namespace GoogleARCore
         public int Count => m_Images.Count;
         public AugmentedImageDatabaseEntry this[int index] => m_Images[index];
 
-        public int AddImage(string name, Texture2D image, float width = 0)
+        public int AddImage(string name, Texture2D image)
         {
             if (image == null) return -1;
-            m_Images.Add(new AugmentedImageDatabaseEntry { Name = name, Width = width, Texture = image });
+            m_Images.Add(new AugmentedImageDatabaseEntry { Name = name, Texture = image });
             return m_Images.Count - 1;
         }
     }

@@ -10,7 +10,6 @@ namespace DG.Tweening
     public delegate void TweenCallback();
     public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic, OutBack }
     public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 
     public abstract class Tween
     {
@@ -107,7 +106,6 @@ namespace DG.Tweening
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease == Ease.Unset ? Ease.OutQuad : ease; return t; }
-        public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
     }
@@ -131,14 +129,8 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform t, Vector3 endValue, float duration) =>
             new Tw<Vector3>(t, duration, () => t.localScale, v => t.localScale = v, endValue, V);
 
-        public static Tweener DOScale(this Transform t, float endValue, float duration) => DOScale(t, Vector3.one * endValue, duration);
-
-        public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
-        {
-            if (mode == RotateMode.Fast)
-                return new Tw<Quaternion>(t, duration, () => t.localRotation, q => t.localRotation = q, Quaternion.Euler(endValue), Quaternion.Slerp);
-            return new Tw<Vector3>(t, duration, () => t.localEulerAngles, v => t.localEulerAngles = v, endValue, V);
-        }
+        public static Tweener DOLocalRotate(this Transform t, Vector3 endValue, float duration) =>
+            new Tw<Quaternion>(t, duration, () => t.localRotation, q => t.localRotation = q, Quaternion.Euler(endValue), Quaternion.Slerp);
 
         public static int DOKill(this Component target, bool complete = false)
         {

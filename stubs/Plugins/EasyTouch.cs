@@ -9,9 +9,7 @@ namespace HedgehogTeam.EasyTouch
 {
     public class BaseFinger
     {
-        public int fingerIndex, touchCount;
-        public Vector2 position, deltaPosition;
-        public GameObject pickedObject;
+        public Vector2 position;
     }
 
     public class Gesture : BaseFinger
@@ -53,7 +51,7 @@ namespace HedgehogTeam.EasyTouch
             if (pending && now - pendingTime > DoubleTapTime && !(down && downTime - pendingTime <= DoubleTapTime))
             {
                 pending = false;
-                Fire(On_SimpleTap, Make(pendingPos, 1, 0));
+                Fire(On_SimpleTap, Make(pendingPos));
             }
             if (n == 0) down = false;
             if (n == 1) Tap(Input.GetTouch(0), now);
@@ -68,8 +66,8 @@ namespace HedgehogTeam.EasyTouch
                 {
                     float dp = dist - lastDistance, da = angle - lastAngle;
                     da -= MathF.Round(da / 360) * 360;
-                    if (MathF.Abs(dp) > 0.01f) { pinching = true; Gesture g = Make(mid, n, 0); g.deltaPinch = dp; Fire(On_Pinch, g); }
-                    if (MathF.Abs(da) > 0.01f) { twisting = true; Gesture g = Make(mid, n, 0); g.twistAngle = da; Fire(On_Twist, g); }
+                    if (MathF.Abs(dp) > 0.01f) { pinching = true; Gesture g = Make(mid); g.deltaPinch = dp; Fire(On_Pinch, g); }
+                    if (MathF.Abs(da) > 0.01f) { twisting = true; Gesture g = Make(mid); g.twistAngle = da; Fire(On_Twist, g); }
                 }
                 two = true; lastDistance = dist; lastAngle = angle;
                 if (Ends(a) || Ends(b)) EndTwo(mid);
@@ -92,27 +90,21 @@ namespace HedgehogTeam.EasyTouch
             if (pending && downTime - pendingTime <= DoubleTapTime && (t.position - pendingPos).magnitude < DoubleTapMove)
             {
                 pending = false;
-                Fire(On_DoubleTap, Make(t.position, 1, t.fingerId));
+                Fire(On_DoubleTap, Make(t.position));
                 return;
             }
-            if (pending) Fire(On_SimpleTap, Make(pendingPos, 1, 0));
+            if (pending) Fire(On_SimpleTap, Make(pendingPos));
             pending = true; pendingTime = now; pendingPos = t.position;
         }
 
         void EndTwo(Vector2 pos)
         {
-            if (pinching) Fire(On_PinchEnd, Make(pos, 2, 0));
-            if (twisting) Fire(On_TwistEnd, Make(pos, 2, 0));
+            if (pinching) Fire(On_PinchEnd, Make(pos));
+            if (twisting) Fire(On_TwistEnd, Make(pos));
             two = pinching = twisting = false;
         }
 
-        static Gesture Make(Vector2 pos, int count, int finger)
-        {
-            var g = new Gesture { position = pos, touchCount = count, fingerIndex = finger };
-            Camera cam = Camera.main;
-            if (cam != null && Physics.Raycast(cam.ScreenPointToRay(pos), out RaycastHit hit)) g.pickedObject = hit.collider.gameObject;
-            return g;
-        }
+        static Gesture Make(Vector2 pos) => new Gesture { position = pos };
 
         static void Fire(Delegate handlers, Gesture g)
         {

@@ -22,8 +22,6 @@ namespace UnityEngine
         Object[] assets;
         public Object mainAsset => assets.FirstOrDefault();
         public Object[] LoadAllAssets() => (Object[])assets.Clone();
-        public Object LoadAsset(string name) => assets.FirstOrDefault(a => a != null && a.name == name);
-        public T LoadAsset<T>(string name) where T : Object => LoadAsset(name) as T;
         public void Unload(bool unloadAllLoadedObjects)
         {
             if (unloadAllLoadedObjects) foreach (var a in assets) DestroyImmediate(a);

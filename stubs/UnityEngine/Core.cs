@@ -152,7 +152,6 @@ namespace UnityEngine
             }
             return Engine.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 
@@ -237,7 +236,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; protected set; }
-        public float progress => isDone ? 1 : 0;
         public event Action<AsyncOperation> completed;
         protected void Complete()
         {
@@ -279,7 +277,6 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath { get; set; } = System.IO.Path.GetTempPath();
-        public static bool isPlaying => true;
         public static void Quit() => Engine.QuitRequested = true;
     }
 
@@ -288,7 +285,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public abstract class PropertyAttribute : Attribute { }
     public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
     public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }
 

@@ -28,7 +28,6 @@ namespace UnityEngine.Events
             m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
 
         protected void Add(Delegate d) => m_Runtime.Add(d);
-        protected void Remove(Delegate d) => m_Runtime.Remove(d);
 
         protected void Fire(object[] args)
         {
@@ -62,7 +61,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => Add(call);
-        public void RemoveListener(UnityAction call) => Remove(call);
         public void Invoke() => Fire(Array.Empty<object>());
     }
 
@@ -70,7 +68,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
-        public void RemoveListener(UnityAction<T0> call) => Remove(call);
         public void Invoke(T0 arg0) => Fire(new object[] { arg0 });
     }
 }

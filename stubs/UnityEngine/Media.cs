@@ -121,8 +121,6 @@ namespace UnityEngine
     {
         public static byte[] EncodeToPNG(this Texture2D tex) => tex.Encode(true, 0);
         public static byte[] EncodeToJPG(this Texture2D tex) => tex.Encode(false, 75);
-        public static byte[] EncodeToJPG(this Texture2D tex, int quality) => tex.Encode(false, quality);
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable) => tex.LoadImage(data);
     }
 
     public class RenderTexture : Texture
@@ -180,8 +178,6 @@ namespace UnityEngine
         public float GetFloat(string name) => Get<float>(name);
         public void SetVector(string name, Vector4 value) => props[name] = value;
         public Vector4 GetVector(string name) => Get<Vector4>(name);
-        public void SetTexture(string name, Texture value) => props[name] = value;
-        public Texture GetTexture(string name) => Get<Texture>(name);
     }
 
     public enum AudioType { UNKNOWN = 0, MPEG = 13, OGGVORBIS = 14, WAV = 20 }
@@ -240,7 +236,6 @@ namespace UnityEngine
             start = Time.time;
         }
         public void Stop() => start = -1;
-        public void Pause() => start = -1;
         void OnEnable() { if (playOnAwake && clip != null) Play(); }
         void OnDisable() => Stop();
     }

@@ -64,11 +64,6 @@ namespace UnityEngine
             get { if (m_Materials.Length == 0) m_Materials = new Material[1]; return Own(0); }
             set => sharedMaterial = value;
         }
-        public Material[] materials
-        {
-            get { for (int i = 0; i < m_Materials.Length; i++) Own(i); return (Material[])m_Materials.Clone(); }
-            set => m_Materials = (Material[])value.Clone();
-        }
         Material Own(int i)
         {
             var m = m_Materials[i];
@@ -169,7 +164,6 @@ namespace UnityEngine
         public AnimationClip clip { get; }
         public string name => clip.name;
         public float length => clip.length;
-        public float speed { get; set; } = 1;
         public WrapMode wrapMode { get; set; }
     }
 
@@ -193,7 +187,6 @@ namespace UnityEngine
     {
         public string[] parameterNames = new string[0];
         public string CurrentState = "";
-        public float speed = 1;
         [NonSerialized] public Dictionary<string, object> Values = new Dictionary<string, object>();
 
         public AnimatorControllerParameter[] parameters => parameterNames.Select(s =>
@@ -210,8 +203,6 @@ namespace UnityEngine
         T Get<T>(string name) => Values.TryGetValue(name, out var v) && v is T t ? t : default;
         public void SetInteger(string name, int value) => Set(name, value);
         public int GetInteger(string name) => Get<int>(name);
-        public void SetFloat(string name, float value) => Set(name, value);
-        public float GetFloat(string name) => Get<float>(name);
         public bool GetBool(string name) => Get<bool>(name);
         public void SetTrigger(string name) => Set(name, true);
         public void Play(string stateName) => CurrentState = stateName;
@@ -261,7 +252,6 @@ namespace UnityEngine.Video
             if (File.Exists(path)) isPlaying = true;
             else Debug.LogError("VideoPlayer cannot play url: " + path + " (file not found)");
         }
-        public void Pause() => isPlaying = false;
         public void Stop() => isPlaying = false;
     }
 }
