@@ -40,8 +40,8 @@ public class AudioClipManager
             else
             {
                 AudioClip ac = DownloadHandlerAudioClip.GetContent(uwr);
-                // Add throws on an existing key, so one path must not load twice at the same time.
-                myCLips.Add(filepath, ac);
+                // The same path may have been loaded twice at the same time; the later clip is kept.
+                myCLips[filepath] = ac;
                 callback(isloop, ac);
             }
         }

@@ -40,6 +40,7 @@ public class FengDu_Gui : MonoBehaviour
 
     void PlayClickSound(bool isloop, AudioClip clip)
     {
+        myBgmClip = clip;
         asPlayer.clip = clip;
         asPlayer.Play();
     }

@@ -248,9 +248,8 @@ public class GameCtrl_ARMain : MonoBehaviour {
         // true and stays as it is on false.
         mi.isCollected = result ? !mi.isCollected : mi.isCollected;
 
-        // CurrentPlayer may be null here if nothing has been placed yet, and this line would then
-        // throw.
-        if (CurrentPlayer.name == mi.mId)
+        // CurrentPlayer is null while nothing is placed or after the current model was deleted.
+        if (CurrentPlayer != null && CurrentPlayer.name == mi.mId)
         {
             myUICtrl.OnCurrentPlayerChanged(mi.isCollected);
 
@@ -310,11 +309,10 @@ public class GameCtrl_ARMain : MonoBehaviour {
             return;
         }
 
-        currentGroups = new List<ARModelInfo_server>(models);
         for (int i = 0; i < models.Length; i++)
         {
             // A model already cached keeps its own flags, so a download or favourite change made
-            // earlier is not overwritten by this list.
+            // earlier is not overwritten by this list, and the panels show the cached entry.
             if (!myModels.ContainsKey(models[i].mId))
             {
                 // A non-empty path from the server means the model is already on the device.
@@ -324,7 +322,9 @@ public class GameCtrl_ARMain : MonoBehaviour {
                 models[i].isCollected = models[i].collect == "true";
                 myModels.Add(models[i].mId, models[i]);
             }
+            models[i] = myModels[models[i].mId];
         }
+        currentGroups = new List<ARModelInfo_server>(models);
 
         myUICtrl.SetModelIconPanel(isCollectPanel, models);
     }
@@ -413,10 +413,15 @@ public class GameCtrl_ARMain : MonoBehaviour {
         AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(url);
         yield return request;
         AssetBundle ab = request.assetBundle;
+        // Two quick clicks start two loads of the same bundle: the engine gives the second no
+        // bundle while the first is loaded, and the prefab of the first load is the one kept.
+        if (ab == null || myPrefabs.ContainsKey(mi.mId))
+        {
+            if (ab != null) ab.Unload(true);
+            yield break;
+        }
         GameObject obj = ab.mainAsset as GameObject;
         obj.name = mi.mId;
-        // Add throws if the same id is loaded twice before the first load has finished, for
-        // example after two quick clicks.
         myPrefabs.Add(mi.mId, obj);
         CurrentSelectModel = obj;
         TestUI.Log("赋值了CurrentSelectModel=" + obj.name);

@@ -57,7 +57,7 @@ public partial class GameCtrl_Basketball : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        // Starts the game when a plane is recovered; the isStart guard lets it run only once.
+        // Starts the game when a plane is recovered; the isStart guard lets it place the stand only once.
         ScanPlaneController.Instance.OnPlaneRecover += GameStart;
         ScanPlaneController.Instance.Active();
         SDKManager.Instance.HideLoading();
@@ -70,11 +70,11 @@ public partial class GameCtrl_Basketball : MonoBehaviour
         {
             return;
         }
-        // Set before the raycast, so a miss leaves the stand hidden and later calls return early.
-        isStart = true;
         TrackableHit hitResult;
         if (Frame.Raycast(Screen.width / 2, Screen.height / 2, TrackableHitFlags.PlaneWithinInfinity, out hitResult))
         {
+            // Set only on a hit, so a miss lets the next recovered plane try again.
+            isStart = true;
             TestUI.Log("显示了各种对象");
             //篮球架
             Vector3 pos = Camera.main.transform.forward;

@@ -100,9 +100,9 @@ public class GameCtrl_Cube : MonoBehaviour
             cubeRoot.transform.rotation = Quaternion.LookRotation(moveDir);
             cubeRoot.gameObject.SetActive(true);
             cubeRoot.GameStart();
+            // Scanning stays on after a miss, so the next recovered plane starts the game.
+            ScanPlaneController.Instance.UnActive();//失效
         }
-        // Scanning is turned off even if the ray missed.
-        ScanPlaneController.Instance.UnActive();//失效
     }
 
     /// <summary>
@@ -137,9 +137,8 @@ public class GameCtrl_Cube : MonoBehaviour
             return;
         }
 
-        // A touch is ignored only when it is over the UI and a UI element is selected; every other
-        // touch drops a block.
-        if (ClickIsOverUI.Instance.IsPointerOverUIObject(Input.mousePosition) && EventSystem.current.currentSelectedGameObject != null)
+        // A touch over the UI is ignored; every other touch drops a block.
+        if (ClickIsOverUI.Instance.IsPointerOverUIObject(Input.mousePosition))
         {
         }
         else

@@ -240,7 +240,7 @@ public class GameCtrl_ScanImage : MonoBehaviour
     {
         // Reads MyConfig, which GetConfig assigns before calling, so it is the same object as
         // config.
-        if (!MyConfig.BGMUrl.Equals(string.Empty))
+        if (!string.IsNullOrEmpty(MyConfig.BGMUrl))
         {
             AudioPlayer.Instance.SetBGM(FilePath + MyConfig.BGMUrl);
         }

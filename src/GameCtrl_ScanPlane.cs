@@ -113,7 +113,7 @@ public class GameCtrl_ScanPlane : BaseGameController
         }
         //判断背景音乐是否存在
 
-        if (!MyConfig.BGMUrl.Equals(string.Empty))
+        if (!string.IsNullOrEmpty(MyConfig.BGMUrl))
         {
             AudioPlayer.Instance.SetBGM(FilePath + MyConfig.BGMUrl);
         }
@@ -136,16 +136,21 @@ public class GameCtrl_ScanPlane : BaseGameController
             {
                 continue;
             }
-            // The first model that qualifies becomes the default for placement.
-            if (CurrentModelInfo == null)
-            {
-                CurrentModelInfo = infos[i];
-            }
             AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(filePath + infos[i].ModelName + ".lk");
 
             yield return request;
 
             AssetBundle ab = request.assetBundle;
+            // A missing or broken bundle file is skipped.
+            if (ab == null)
+            {
+                continue;
+            }
+            // The first model that loads becomes the default for placement.
+            if (CurrentModelInfo == null)
+            {
+                CurrentModelInfo = infos[i];
+            }
             GameObject prefab = Instantiate(ab.mainAsset as GameObject) as GameObject;
             prefab.name = ab.mainAsset.name;
             prefab.SetActive(false);
@@ -164,8 +169,14 @@ public class GameCtrl_ScanPlane : BaseGameController
 
     public void GameStart()
     {
+        // No model qualified or loaded: shown and left like the other config errors.
+        if (CurrentModelInfo == null)
+        {
+            ExceptionLog.Instance.Log("游戏配置解析出错!");
+            Invoke("ExitGame", 3f);
+            return;
+        }
         ScanPlaneController.Instance.Active();
-        // This throws if no model qualified, because CurrentModelInfo is still null.
         ScanPlanePrefab = MyPrefabs[CurrentModelInfo.ModelName];
     }
 

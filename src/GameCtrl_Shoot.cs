@@ -85,6 +85,7 @@ public class GameCtrl_Shoot : MonoBehaviour
         {
             ExceptionLog.Instance.Log("游戏配置解析出错!");
             Invoke("ExitGame", 3);
+            return;
         }
         InitGame();
         uiCtrl.Tip(Config.TipText, TipsDurationTime, true);
@@ -171,7 +172,7 @@ public class GameCtrl_Shoot : MonoBehaviour
     void GameSuccess()
     {
         OnGameStop();
-        bool isSuccess = UnityEngine.Random.Range(0, 100) <= Config.SuccessProbability;
+        bool isSuccess = UnityEngine.Random.Range(0, 100) < Config.SuccessProbability;
         uiCtrl.OnGameOver(isSuccess ? Config.SuccessText : Config.FailText);
         AudioPlayer.Instance.PlayOneShot(isSuccess ? SoundType.GameSuccess : SoundType.GameFail);
     }
@@ -210,7 +211,7 @@ public class GameCtrl_Shoot : MonoBehaviour
     private void OnTap()
     {
         AudioPlayer.Instance.PlayOneShot(SoundType.OnTap);
-        Ray touchRay = Camera.main.ScreenPointToRay(Input.GetTouch(0).position);
+        Ray touchRay = Camera.main.ScreenPointToRay(Input.mousePosition);
         RaycastHit hit;
         if (Physics.Raycast(touchRay, out hit))
         {
@@ -237,6 +238,12 @@ public class GameCtrl_Shoot : MonoBehaviour
         yield return request;
 
         AssetBundle ab = request.assetBundle;
+        // A missing or broken model file leaves monsterPrefab null, and GameStart shows the error.
+        if (ab == null)
+        {
+            GameStart();
+            yield break;
+        }
         monsterPrefab = GameObject.Instantiate(ab.mainAsset as GameObject);
 
         monsterPrefab.name = ab.mainAsset.name;
@@ -263,6 +270,8 @@ public class Monster : BaseUserModelController
     /// </summary>
     public void Active(OperationConfig oc, Vector3 point)
     {
+        // A removal still pending from an earlier death would hide the ghost again.
+        CancelInvoke("UnActive");
         OC = oc;
         life = oc.Life;
         transform.position = point;

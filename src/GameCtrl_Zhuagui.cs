@@ -76,7 +76,7 @@ public class GameCtrl_Zhuagui : MonoBehaviour
             return;
         }
 
-        if (!MyConfig.BGMUrl.Equals(string.Empty))
+        if (!string.IsNullOrEmpty(MyConfig.BGMUrl))
         {
             AudioPlayer.Instance.SetBGMVolume(0.05f);//背景音乐音量只有0.05
             AudioPlayer.Instance.SetBGM(FilePath + MyConfig.BGMUrl);//播放背景音乐

@@ -16,13 +16,12 @@ public class LoadModelTools
         AssetBundleCreateRequest request = AssetBundle.LoadFromFileAsync(modelUrl);
         yield return request;
         AssetBundle ab = request.assetBundle;
-        // obj is null when the main asset is not a GameObject. The callback then gets null, and
-        // obj.name throws.
+        // obj is null when the main asset is not a GameObject, and the callback then gets null.
         GameObject obj = ab.mainAsset as GameObject;
 
         callBack(obj);
 
-        TestUI.Log("加载了模型:"+ obj.name);
+        TestUI.Log("加载了模型:"+ ab.mainAsset.name);
         // false unloads the bundle but keeps objects already loaded from it.
         ab.Unload(false);
     }

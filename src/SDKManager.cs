@@ -321,7 +321,7 @@ public class SDKManager : MonoBehaviour
         }
         else
         {
-            return Application.persistentDataPath + "Test.png"; ;
+            return Application.persistentDataPath + "/Test.png"; ;
         }
     }
 
@@ -424,7 +424,7 @@ public class SDKManager : MonoBehaviour
     /// </summary>
     public void ShowToast(string msg)
     {
-        if (jo != null)
+        if (GameManager.Instance.ToEldeTix && jo != null)
         {
             AndroidJavaClass toastClass = new AndroidJavaClass("android.widget.Toast");
             // Toasts must be created on the UI thread, so the work is posted there. The 0 is

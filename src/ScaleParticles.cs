@@ -36,14 +36,13 @@ public class ScaleParticles : MonoBehaviour
         ParticleSystem[] systems = this.gameObject.GetComponentsInChildren<ParticleSystem>();
         foreach (var system in systems)
         {
-            // The factor is the length of localScale, not _scaleSize. A scale of 1 gives about
-            // 1.732 and 2 gives about 3.464.
-            system.startSize = this.initialSizes[index++] * this.gameObject.transform.localScale.magnitude;
+            // Each size is multiplied by the configured scale.
+            system.startSize = this.initialSizes[index++] * this._scaleSize;
             var meshRenderer = system.GetComponent<ParticleSystemRenderer>();
             if (meshRenderer)
             {
-                meshRenderer.lengthScale = this.initialSizes[index++] * this.gameObject.transform.localScale.magnitude;
-                meshRenderer.velocityScale = this.initialSizes[index++] * this.gameObject.transform.localScale.magnitude;
+                meshRenderer.lengthScale = this.initialSizes[index++] * this._scaleSize;
+                meshRenderer.velocityScale = this.initialSizes[index++] * this._scaleSize;
             }
         }
     }

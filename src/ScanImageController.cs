@@ -110,6 +110,7 @@ public class ScanImageController : MonoBehaviour
     {
         isActive = false;
         FitToScanOverlay.SetActive(false);
+        isLost = false;
         foreach (var v in m_Visualizers)
         {
             v.Value.Show = false;
@@ -144,6 +145,14 @@ public class ScanImageController : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
         Texture2D tex = www.texture;
+        string error = www.error;
+        www.Dispose();
+        // A missing or unreadable file adds nothing to the database.
+        if (!string.IsNullOrEmpty(error))
+        {
+            Debug.LogError(error);
+            yield break;
+        }
         string fileName = Path.GetFileName(url);
         tex.name = fileName;
         if (cb != null)
@@ -153,8 +162,8 @@ public class ScanImageController : MonoBehaviour
     }
 
     /// <summary>
-    /// Destroys every visualizer, not only the latest. Each new recognition schedules another call
-    /// by method name, and earlier scheduled calls still run.
+    /// Destroys every visualizer, not only the latest. Each new recognition schedules it anew,
+    /// cancelling the call an earlier one scheduled.
     /// </summary>
     void AutoClear()
     {
@@ -209,6 +218,7 @@ public class ScanImageController : MonoBehaviour
                     }
                     if(AutoClearTime!=0)
                     {
+                        CancelInvoke("AutoClear");
                         Invoke("AutoClear", AutoClearTime);
                     }
                     

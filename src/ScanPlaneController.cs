@@ -123,6 +123,13 @@ public class ScanPlaneController : MonoBehaviour
             SearchingForPlaneUI.SetActive(false);
 
         }
+        // The put-down hint and its anchor go too; Active makes new ones.
+        if (PutDownHintUI != null)
+        {
+            isShow = false;
+            PutDownHintUI.gameObject.SetActive(false);
+            GameObject.Destroy(_putHintRoot);
+        }
         VisiableARGenerObj(false);
     }
 

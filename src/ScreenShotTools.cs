@@ -11,7 +11,8 @@ public class ScreenShotTools
 {
     public static Texture2D GetTexture(Camera c, Vector2 startPos, Vector2 size)
     {
-        // The rect's size is also the size of the render texture the camera draws into.
+        // The camera draws its whole view into a render texture of the rect's size, which is read
+        // from its corner.
         return CaptureScreen(c, new Rect(startPos.x, startPos.y, size.x, size.y));
     }
     public static Sprite GetSprite(Camera c, Vector2 size)
@@ -108,7 +109,7 @@ public class ScreenShotTools
     public static Texture2D CaptureScreen(Camera came, Rect r)
     {
         //创建一个RenderTexture对象
-        RenderTexture rt = new RenderTexture((int)r.width, (int)r.height, 3);
+        RenderTexture rt = new RenderTexture((int)r.width, (int)r.height, 24);
         //临时设置相关相机的targetTexture为rt, 并手动渲染相关相机
         came.targetTexture = rt;
         // The camera renders into rt, and ReadPixels then reads from RenderTexture.active. Both
@@ -117,11 +118,12 @@ public class ScreenShotTools
         //激活这个rt, 并从中中读取像素。
         RenderTexture.active = rt;
         Texture2D screenShot = new Texture2D((int)r.width, (int)r.height, TextureFormat.RGB24, false);//注意：这个纹理很占内存的
-        screenShot.ReadPixels(r, 0, 0);
+        screenShot.ReadPixels(new Rect(0, 0, r.width, r.height), 0, 0);
         screenShot.Apply();
 
         came.targetTexture = null;
         RenderTexture.active = null;
+        GameObject.Destroy(rt);
         return screenShot;
     }
 }

@@ -80,7 +80,8 @@ public class ShotVideo : MonoBehaviour
             picture.Apply();
             if (RecordCtrl.Instance.FirstFrame == null)
             {
-                RecordCtrl.Instance.FirstFrame = picture;
+                // A copy: picture is overwritten by every later frame.
+                RecordCtrl.Instance.FirstFrame = Instantiate(picture);
                 TestUI.Log("赋值了第一帧图片");
             }
 

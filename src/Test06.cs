@@ -103,6 +103,7 @@ public class Test06 : MonoBehaviour
         yield return www;
 
         Texture2D tex = www.texture;
+        www.Dispose();
         TestUI.Log(tex.format);
         // The downloaded texture gets the same RGBA32 copy before it is shown or passed on.
         tex = TextureToTexture2D(tex);

@@ -30,6 +30,12 @@ public class Test111 : MonoBehaviour
         int width = source.width;
         int height = source.height;
 
+        // The previous frame's sprite and texture are released before new ones replace them.
+        if (imge.sprite != null)
+        {
+            Destroy(imge.sprite.texture);
+            Destroy(imge.sprite);
+        }
         Texture2D image = new Texture2D( width, height, TextureFormat.ARGB32, false );
         // ReadPixels copies from the active RenderTexture, so source must be made active first.
         RenderTexture.active = source;
@@ -38,6 +44,8 @@ public class Test111 : MonoBehaviour
         image.Apply();
         // Pivot 0.5,0.5 centres the sprite.
         imge.sprite = Sprite.Create(image,new Rect(0,0,image.width,image.height),new Vector2(0.5f,0.5f));
+        // The camera's image still goes on to the screen.
+        Graphics.Blit(source, destination);
 
     }
 }

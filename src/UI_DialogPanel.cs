@@ -35,14 +35,15 @@ public class UI_DialogPanel : UI_BasePanel
 
     private void DisposeCb()
     {
-        // CB is cleared after running so it fires at most once. The panel closes whether or not a
-        // callback was set.
-        if (CB != null)
-        {
-            CB();
-            CB = null;
-        }
+        // CB is cleared so it fires at most once, and the panel closes before it runs, so a callback
+        // may show this panel again. The panel closes whether or not a callback was set.
+        System.Action cb = CB;
+        CB = null;
         OnExit();
+        if (cb != null)
+        {
+            cb();
+        }
     }
 
     public void ShowDialog(string info, System.Action callback)

@@ -121,7 +121,10 @@ public class UI_ModelIcon : MonoBehaviour
         yield return www;
 
         Texture2D texture = www.texture;
-        if (texture != null)
+        // A failed request gives a placeholder texture, which is neither shown nor cached.
+        bool failed = !string.IsNullOrEmpty(www.error);
+        www.Dispose();
+        if (!failed && texture != null)
         {
             Sprite temp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             ima.sprite = temp;

@@ -21,6 +21,8 @@ public class UI_Tips : UI_BasePanel
     public void OnEnter(string info, float durationTime, bool isBilibili = false)
     {
         tex.text = info;
+        // A close still pending from an earlier tip would hide this one too early.
+        CancelInvoke("OnExit");
         this.OnEnter();
         if (isBilibili)
         {

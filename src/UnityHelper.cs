@@ -5,6 +5,7 @@ using System.Text;
 using UnityEngine;
 using System.Security.Cryptography;
 using System;
+using System.Globalization;
 
 
 /// <summary>
@@ -63,7 +64,7 @@ public static class UnityHelper
         }
         for (int i = 0; i < tempValue; i++)
         {
-            int num = r.Next(0, length - 1);
+            int num = r.Next(0, length);
             arr[i] = tempArray[num];
             // Draws without repetition: the picked slot takes the last remaining value and the
             // pool shrinks by one.
@@ -90,8 +91,8 @@ public static class UnityHelper
     /// <returns></returns>
     public static float ToFloat(this string info)
     {
-        // Parses with the current culture's decimal separator.
-        return float.Parse(info);
+        // Config numbers use a decimal point whatever the device's culture.
+        return float.Parse(info, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -180,7 +181,8 @@ public static class UnityHelper
     public static string ToStr(this Vector3 v3)
     {
         // Joined with commas in the format ToVector3 splits on, e.g. (1.5,2,3) gives "1.5,2,3".
-        return v3.x.ToString() + "," + v3.y + "," + v3.z;
+        // The invariant culture keeps the decimal point, so no other comma appears.
+        return v3.x.ToString(CultureInfo.InvariantCulture) + "," + v3.y.ToString(CultureInfo.InvariantCulture) + "," + v3.z.ToString(CultureInfo.InvariantCulture);
     }
 
     public static Vector3 ToVector3(this string str)
@@ -195,9 +197,9 @@ public static class UnityHelper
         }
 
         Vector3 vector3 = new Vector3();
-        vector3.x = (float)Convert.ToDouble(strs[0]);
-        vector3.y = (float)Convert.ToDouble(strs[1]);
-        vector3.z = (float)Convert.ToDouble(strs[2]);
+        vector3.x = (float)Convert.ToDouble(strs[0], CultureInfo.InvariantCulture);
+        vector3.y = (float)Convert.ToDouble(strs[1], CultureInfo.InvariantCulture);
+        vector3.z = (float)Convert.ToDouble(strs[2], CultureInfo.InvariantCulture);
         return vector3;
     }
 

@@ -257,9 +257,9 @@ public class mirovio_SRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     /// <param name="isNext"></param>
     private void ChangeIndex(bool isNext)
     {
-        // Clamped to the page range. The result indexes listPageValue, which holds itemCount stops
-        // once itemCount is at least 2.
-        nowindex = Mathf.Clamp(nowindex + (isNext ? 1 : -1), 0, (itemCount - 1));                               //X 索引
+        // Clamped to the page range, or to 0 with no pages. The result indexes listPageValue, which
+        // holds itemCount stops once itemCount is at least 2, and one stop before that.
+        nowindex = Mathf.Clamp(nowindex + (isNext ? 1 : -1), 0, Mathf.Max(itemCount - 1, 0));                               //X 索引
         m_targetPos = this.listPageValue[System.Convert.ToInt32(nowindex)];                                      //X 展示
         if (pagingsPanel != null)
         {

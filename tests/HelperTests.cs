@@ -109,6 +109,6 @@ public class HelperTests
         r.Frame(2);
         Assert.Equal("Ghost", loaded[0].name);
         Assert.Null(loaded[1]);
-        Assert.True(r.Logged("加载了模型:Ghost") && r.Printed("error: NullReferenceException"));
+        Assert.True(r.Logged("加载了模型:Ghost") && !r.Printed("error:"));
     }
 }

@@ -57,7 +57,7 @@ public class MainSceneTests
         var sdk = SDKManager.Instance;
         string data = Application.persistentDataPath;
         Assert.True(sdk.CheckPermission());
-        Assert.Equal(data + "Test.png", sdk.GenerateFilename());
+        Assert.Equal(data + "/Test.png", sdk.GenerateFilename());
         Assert.Equal(data + "/test/", sdk.GetVideoFilename());
         sdk.MakeVideo();
         sdk.SaveVideo("v.mp4");

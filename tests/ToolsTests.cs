@@ -57,9 +57,9 @@ public class ToolsTests
         r.Run("click GrayExit", "click GrayNow");
         Assert.Equal(1, material.GetFloat("_GrayFactor"));
 
-        Assert.Equal(0.5f * Mathf.Sqrt(12), Find<ParticleSystem>("Spark").startSize, 3);
-        Assert.Equal(2 * Mathf.Sqrt(12), Find<ParticleSystemRenderer>("Spark").lengthScale, 3);
-        Assert.Equal(Mathf.Sqrt(12), Find<ParticleSystem>("Smoke").startSize, 3);
+        Assert.Equal(0.5f * 2, Find<ParticleSystem>("Spark").startSize, 3);
+        Assert.Equal(2 * 2, Find<ParticleSystemRenderer>("Spark").lengthScale, 3);
+        Assert.Equal(2, Find<ParticleSystem>("Smoke").startSize, 3);
 
         Assert.Equal(0, (360 - GameObject.Find("Juhua").transform.eulerAngles.z) % 30, 2);
         float Image() => ((RectTransform)GameObject.Find("MoveImage").transform).anchoredPosition.x;
@@ -175,7 +175,8 @@ public class ToolsTests
     {
         var r = Tools("tap 150 1770", "tap 150 1570", "tap 350 1770", "wait 0.2", "tap 150 1770", "tap 360 1705");
         Assert.True(r.Logged("测试1:0") && r.Logged("难道要成功?") && r.Logged("测试1:2"));
-        Assert.Contains(r.Output, l => l.StartsWith("error: NullReferenceException") && l.Contains("Test06.GetTexture2D"));
+        // The web address can't be reached here: as in the engine, its placeholder picture is added.
+        Assert.True(r.Logged("测试2:1"));
         Assert.Equal("mydatabase", GoogleARCoreInternal.ARCoreAndroidLifecycleManager.Instance.m_CachedConfig.AugmentedImageDatabase.name);
         Assert.True(Find<UnityEngine.Video.VideoPlayer>("TestVideoPlayer").isPlaying && r.Logged("播放：3"));
 

@@ -34,6 +34,7 @@ namespace UnityEngine
         {
             var copy = (Object)MemberwiseClone();
             copy.id = ++nextId;
+            if (copy is Texture t) t.px = (Color[])t.px.Clone();
             return copy;
         }
 

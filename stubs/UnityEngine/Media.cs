@@ -259,9 +259,9 @@ namespace UnityEngine
         internal static string LocalPath(string url) => url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) ? Uri.UnescapeDataString(url.Substring(7)) : url;
     }
 
-    public sealed class WWW : CustomYieldInstruction
+    public sealed class WWW : CustomYieldInstruction, IDisposable
     {
-        readonly byte[] data;
+        byte[] data;
         public WWW(string url) { this.url = url; data = Fetcher.Fetch(url, out var e); error = e; }
         public string url { get; }
         public string error { get; }
@@ -269,14 +269,17 @@ namespace UnityEngine
         public override bool keepWaiting => false;
         public byte[] bytes => data ?? new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
+        // As the engine: no data, or data that is no image, gives an 8x8 placeholder, not null.
         public Texture2D texture
         {
             get
             {
                 var t = new Texture2D(2, 2);
-                return data != null && t.LoadImage(data) ? t : null;
+                if (data == null || !t.LoadImage(data)) t.Resize(8, 8);
+                return t;
             }
         }
+        public void Dispose() => data = null;
     }
 }
 
