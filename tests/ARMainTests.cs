@@ -24,8 +24,8 @@ public class ARMainTests
     // An icon shows its download marker: the line after its button in `screen`.
     static bool Marked(string[] screen, string id) => screen[System.Array.IndexOf(screen, "button " + id) + 1] == "text Download: 下载";
 
-    static string List(int n) => "[" + string.Join(",", Enumerable.Range(1, n).Select(i =>
-        $"{{\"mId\":\"{i}\",\"mPName\":\"M{i}\",\"sUrl\":\"\",\"mPath\":\"\",\"collect\":\"\"}}")) + "]";
+    static string List(int n, string sUrl = "") => "[" + string.Join(",", Enumerable.Range(1, n).Select(i =>
+        $"{{\"mId\":\"{i}\",\"mPName\":\"M{i}\",\"sUrl\":\"{sUrl}\",\"mPath\":\"\",\"collect\":\"\"}}")) + "]";
 
     [Fact]
     public void CategoriesListTheirModelsAsPagedIconsAndADragTurnsThePage()
@@ -47,6 +47,11 @@ public class ARMainTests
         Assert.Equal(new[] { Color.gray, Color.white }, Dots().Select(d => d.color));
         r.Run("drag 200 350 900 350", "wait 2");
         Assert.InRange(Scroll, -0.02f, 0.02f);
+
+        // A thumbnail that fails to load (no network here) is neither shown nor cached for the next list.
+        string list = List(1, "http://x/1.png");
+        r.Run($"send SDKManager sendModelsInfo {list}", "wait 0.2", $"send SDKManager sendModelsInfo {list}", "wait 0.2");
+        Assert.Null(Get<Image>("1").sprite);
     }
 
     [Fact]
@@ -91,6 +96,9 @@ public class ARMainTests
         Assert.True(Shown("ARGenerators"));
         Assert.True(Models()["104"].isDownLoad);
         Assert.True(r.Logged("赋值了CurrentSelectModel=104"));
+        // The category opened again shows the downloaded model without the marker.
+        r.Run("click 动物", "wait 0.5", "screen");
+        Assert.False(Marked(r.Screen(), "104"));
     }
 
     [Fact]
@@ -108,7 +116,14 @@ public class ARMainTests
     [Fact]
     public void AModelOnTheDeviceIsSelectedAtOnceAndItsBundleLoadedOnce()
     {
-        var r = Launch("click 动物", "wait 0.5", "click 101", "wait 0.2");
+        var r = Launch("click 动物", "wait 0.5");
+        // Two fingers click the icon in the same frame: its bundle is loaded twice and the first load's prefab kept.
+        var p = Get<RectTransform>("101").ScreenRect().center;
+        foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+        {
+            Input.SetTouches(new Touch { position = p, phase = phase }, new Touch { fingerId = 1, position = p, phase = phase });
+            r.Frame();
+        }
         var prefab = Ctrl.CurrentSelectModel;
         Assert.Equal("101", prefab.name);
         Assert.False(Shown("IconsPanel"));
@@ -241,6 +256,10 @@ public class ARMainTests
         Assert.Equal("102", Placed.Single().name);
         r.Run("click ClearButton", "wait 0.1");
         Assert.Empty(Placed);
+        // A confirm callback that shows the panel again leaves the follow-up shown.
+        ExceptionLog.Instance.ShowDialogPanel(false, "确定删除这个模型?", () => ExceptionLog.Instance.Log("删除失败"));
+        r.Run("click Dialog01Confirm", "wait 0.1", "screen");
+        Assert.Contains("text Dialog02Text: 删除失败", r.Screen());
     }
 
     [Fact]

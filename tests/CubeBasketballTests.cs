@@ -35,6 +35,14 @@ public class CubeBasketballTests
         Assert.Contains("text Score: 得分: 1", r.Screen());
         r.Run("click Btn_Return", "wait 0.2", "screen");
         Assert.Equal("scene 0", r.Screen()[0]);
+
+        // a plane found while the centre ray misses it keeps scanning; the next recovery under the ray starts the game
+        r = Cube("camera 0 0 0 0 -30", "plane 0 -1.2 1.5");
+        Assert.Null(GameObject.Find("CubeRoot"));
+        Assert.NotNull(GameObject.Find("ARGenerators"));
+        r.Run("camera 0 0 0 0 30", "plane lost", "plane back");
+        Assert.NotNull(GameObject.Find("CubeRoot"));
+        Assert.Null(GameObject.Find("ARGenerators"));
     }
 
     [Fact]
@@ -116,6 +124,12 @@ public class CubeBasketballTests
         r.Run("wait 3.1");
         Assert.Same(Camera.main.transform, ball.parent);
         Near(new Vector3(0, -0.2f, 0.5f), ball.localPosition);
+
+        // a plane found while the centre ray misses it leaves the court hidden until a recovery under the ray
+        r = TestKit.Start("send SDKManager sendSceneId 7", "wait 0.2", "camera 0 0 0 0 -30", "plane 0 -1.2 1.5");
+        Assert.Null(GameObject.Find("BasketballStands"));
+        r.Run("camera 0 0 0 0 30", "plane lost", "plane back");
+        Assert.True(GameObject.Find("BasketballStands") != null && GameObject.Find("Basketball") != null);
     }
 
     [Fact]

@@ -73,6 +73,9 @@ public class GhostGamesTests
         Assert.Contains("text TimeText: 29", r.Screen());
         Assert.DoesNotContain(r.Screen(), l => l.StartsWith("text GameOverText"));
         Assert.Equal(3, Engine.All<Monster>().Count());
+        // a restart 2.1 s into a 3 s tip: the first tip's close does not hide the new one
+        r.Run("key W", "wait 2", "click RestartButton", "wait 1.2", "screen");
+        Assert.Contains("text TipText: 点击幽灵把它打跑!", r.Screen());
         r.Run("key W", "wait 0.5", "click ExitButton", "wait 0.2", "screen");
         Assert.Equal("scene 0", r.Screen()[0]);
         Assert.False(Sources[0].isPlaying);

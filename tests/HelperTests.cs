@@ -53,6 +53,8 @@ public class HelperTests
         Assert.Equal(UnityHelper.Md5Sum("?"), UnityHelper.Md5Sum("中"));
         Assert.Equal((4, 3), (UnityHelper.GetMultiple(10, 3), UnityHelper.GetMultiple(9, 3)));
         Assert.Equal(new[] { 3, 4, 5, 6, 7 }, UnityHelper.GetIndexRandomNum(3, 8).OrderBy(i => i));
+        // Any slot can be drawn: two values come in both orders.
+        Assert.Equal(2, Enumerable.Range(0, 60).Select(_ => string.Join(",", UnityHelper.GetIndexRandomNum(0, 2))).Distinct().Count());
 
         var r = TestKit.Start();
         var plate = new GameObject("Plate").At(5, 0, 0).AddComponent<MeshFilter>();
@@ -94,6 +96,11 @@ public class HelperTests
         Assert.Equal((2, 2), (back.width, back.height));
         var sprite = ScreenShotTools.GetSprite(Camera.main, new Vector2(540, 960));
         Assert.Equal((540f, 960f, Vector2.zero), (sprite.rect.width, sprite.rect.height, sprite.pivot));
+        // A rect away from the corner reads the camera's whole view at the rect's size.
+        var part = ScreenShotTools.GetTexture(Camera.main, new Vector2(100, 50), new Vector2(20, 10));
+        Assert.Equal((20, 10), (part.width, part.height));
+        Assert.Equal(Camera.main.backgroundColor.b, part.GetPixel(19, 9).b, 2);
+        Assert.False(r.Printed("out of bounds"));
         Assert.Equal(dir + "/p.png", ScreenShotTools.SaveTexturePng(half, dir, "p"));
         string shot = null;
         ScreenShotTools.CaptureFullScreen((path, t) => shot = path + t.width, dir + "/full.png");

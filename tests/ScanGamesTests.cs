@@ -11,8 +11,8 @@ public class ScanGamesTests
     static string Line(Runner r, string obj) => r.Screen().SingleOrDefault(l => l.StartsWith("object " + obj + " ("));
     static bool Overlay(Runner r) => r.Screen().Contains("text FitToScanText: 请将相机对准识别图");
 
-    public static Runner Placed(params string[] before) =>
-        TestKit.Start(before.Concat(new[] { "send SDKManager sendSceneId 2", "wait 0.5", "plane 0 -1 2", "wait 0.2", "tap 540 600", "wait 0.2", "screen" }).ToArray());
+    static readonly string[] Place = { "send SDKManager sendSceneId 2", "wait 0.5", "plane 0 -1 2", "wait 0.2", "tap 540 600", "wait 0.2", "screen" };
+    public static Runner Placed(params string[] before) => TestKit.Start(before.Concat(Place).ToArray());
 
     [Fact]
     public void ScanPlanePlacesTheFirstModelOnceAndLosingThePlaneRemovesIt()
@@ -47,9 +47,33 @@ public class ScanGamesTests
         Assert.DoesNotContain(r.Screen(), l => l.StartsWith("text Teach"));
     }
 
+    [Fact]
+    public void ScanningOffBeforeAPlacementHidesTheHintAndOnAgainKeepsOneAnchor()
+    {
+        var r = TestKit.Start(Place.Take(4).Append("screen").ToArray());
+        Assert.Contains("text PutDownHintText: 点击平面放下模型", r.Screen());
+        ScanPlaneController.Instance.UnActive();
+        r.Run("wait 0.2", "screen");
+        Assert.DoesNotContain("text PutDownHintText: 点击平面放下模型", r.Screen());
+        ScanPlaneController.Instance.Active();
+        r.Run("wait 0.2");
+        Assert.Single(All("PutDownHintUI"));
+    }
+
+    [Fact]
+    public void AMissingBundleIsSkippedAndTheNextModelIsTheDefault()
+    {
+        var r = TestKit.Start();
+        File.Delete(Application.persistentDataPath + "/ScanPlane/Bear.lk");
+        r.Run(Place);
+        Assert.Equal(new[] { "Rabbit" }, GameCtrl_ScanPlane.Instance.MyPrefabs.Keys);
+        Assert.EndsWith("animator Jump=True", Line(r, "Rabbit(Clone)"));
+    }
+
     [Theory]
     [InlineData(2, null, "配置文件不存在!")]
     [InlineData(2, "{\"ModelInfos\":\"[]\",\"BGMUrl\":\"\"}", "游戏配置解析出错!")]
+    [InlineData(2, "{\"ModelInfos\":\"[{\\\"ScanPlane\\\":\\\"false\\\"}]\",\"BGMUrl\":\"\"}", "游戏配置解析出错!")] // no model marked for planes
     [InlineData(3, null, "配置文件不存在!")]
     [InlineData(3, "{\"ModelInfos\":\"\"}", "游戏配置解析出错!")]
     public void MissingOrBrokenConfigShowsTheErrorAndReturnsToMain(int scene, string config, string error)
@@ -84,6 +108,11 @@ public class ScanGamesTests
         Assert.True(Overlay(r) && !Bgm.isPlaying);
         var bear = Assert.Single(All("Bear(Clone)"));
         Assert.False(bear.activeInHierarchy);
+        // Scanning switched off and on again while the image is lost shows the overlay again
+        ScanImageController.Instance.UnActive();
+        ScanImageController.Instance.Active();
+        r.Run("wait 0.2", "screen");
+        Assert.True(Overlay(r));
     }
 
     [Fact]

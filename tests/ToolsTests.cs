@@ -17,7 +17,10 @@ public class ToolsTests
     [Fact]
     public void ScreenshotButtonAndShotVideoWriteTheirPictures()
     {
-        var r = Tools("click BtnTest", "click ShotScreen", "click ShotRecord", "wait 0.3", "send ShotVideo StopRecord", "wait 0.2");
+        var r = Tools("click BtnTest", "click ShotScreen", "click ShotRecord", "wait 0.1");
+        var firstColor = Camera.main.backgroundColor;
+        Camera.main.backgroundColor = Color.red;
+        r.Run("wait 0.2", "send ShotVideo StopRecord", "wait 0.2");
         var jpg = new Texture2D(2, 2);
         Assert.True(jpg.LoadImage(File.ReadAllBytes(Data("test2.jpg"))));
         Assert.Equal((1080, 1920), (jpg.width, jpg.height));
@@ -27,6 +30,11 @@ public class ToolsTests
         Assert.InRange(shots.Count(f => f.StartsWith("CV")), 3, 6);
         Assert.True(r.Printed("Fin the work gender texture") && r.Logged("赋值了第一帧图片"));
         Assert.NotNull(RecordCtrl.Instance.FirstFrame);
+        // The first frame is kept as it was; the later frames show the new colour.
+        var last = new Texture2D(2, 2);
+        last.LoadImage(File.ReadAllBytes(Data("test/" + shots.Where(f => f.StartsWith("CV")).OrderBy(f => int.Parse(f[2..^4])).Last())));
+        Assert.Equal(firstColor.r, RecordCtrl.Instance.FirstFrame.GetPixel(0, 0).r, 2);
+        Assert.Equal(1, last.GetPixel(0, 0).r, 1);
     }
 
     [Fact]
@@ -165,8 +173,12 @@ public class ToolsTests
         var shadow = Find<SkinnedMeshRenderer>("ShadowModel").material;
         Assert.Equal(new Vector4(0, 1, 0, -0.03f), shadow.GetVector("_ShadowPlane"));
         Assert.Equal((Vector4)GameObject.Find("Directional Light").transform.forward, shadow.GetVector("_ShadowProjDir"));
-        r.Run("click Test111On", "click Test111Off");
+        r.Run("click Test111On");
+        var earlier = Find<Image>("Test111Image").sprite;
+        r.Run("click Test111Off");
         Assert.Equal(Camera.main.backgroundColor.r, Find<Image>("Test111Image").sprite.texture.GetPixel(0, 0).r, 2);
+        // Each frame's new sprite replaces the last one, which is destroyed with its texture.
+        Assert.True(earlier == null && earlier.texture == null && Find<Image>("Test111Image").sprite != null);
         Assert.Equal(2, r.Output.Count(l => l == "1"));
     }
 
