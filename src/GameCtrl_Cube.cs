@@ -1,7 +1,6 @@
 using UnityEngine;
 using GoogleARCore;
 using System;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// 堆积方块游戏
