@@ -1,4 +1,4 @@
-// Jobs 4-9: scene 1 (ARMain): the model browser, downloading and selecting models, placing and handling them on a
+// Scene 1 (ARMain): the model browser, downloading and selecting models, placing and handling them on a
 // plane, favourites, the tutorials.
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// Jobs 14 and 15: stacking cubes (scene 6) and basketball (scene 7).
+// Stacking cubes (scene 6) and basketball (scene 7).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 16 and 17: scene 8, drawing lines in the air (with the colour picker) and drawing pipes on the floor.
+// Scene 8, drawing lines in the air (with the colour picker) and drawing pipes on the floor.
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 12-13: the ghost games, shooting (scene 4, bat) and catching (scene 5, zhuagui).
+// The ghost games, shooting (scene 4, bat) and catching (scene 5, zhuagui).
 using System.Globalization;
 using System.IO;
 using System.Linq;

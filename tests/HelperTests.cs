@@ -1,4 +1,4 @@
-// Jobs 20 and 21: the file, texture, screenshot and model loading helpers; the text and geometry helpers.
+// The file, texture, screenshot and model loading helpers; the text and geometry helpers.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

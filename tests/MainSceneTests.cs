@@ -1,4 +1,4 @@
-// Jobs 1-3: scene 0, the launcher, the host's messages and the debug log overlay.
+// Scene 0, the launcher, the host's messages and the debug log overlay.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Jobs 18, 19 and 24: photo and video from the record button, the preview and share panels.
+// Photo and video from the record button, the preview and share panels.
 using System.IO;
 using System.Linq;
 using UnityEngine;

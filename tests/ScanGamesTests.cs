@@ -1,4 +1,4 @@
-// Jobs 10 and 11: the scan-plane game (scene 2) and the scan-image game (scene 3) on the sample config.
+// The scan-plane game (scene 2) and the scan-image game (scene 3) on the sample config.
 using System.IO;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 20-23 through scene 9 (Tools): the screenshot tools, the plane surfaces, the small components and the debug
+// Scene 9 (Tools): the screenshot tools, the plane surfaces, the small components and the debug
 // and demo scripts, used through their buttons, GUI buttons and input.
 using System.IO;
 using System.Linq;
