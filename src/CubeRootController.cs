@@ -149,7 +149,7 @@ public partial class CubeRootController : MonoBehaviour
                 topCube.name = "Cube";
             }
             // The first block is kept whole; every later one is cut against the block below it.
-            topCube = GameCtrl_Cube.Instance.MyScore == 0 ? topCube = currentGO : OnCollision(currentGO.transform.position, topCube.transform.position, topCube.transform.localScale);
+            topCube = GameCtrl_Cube.Instance.MyScore == 0 ? currentGO : OnCollision(currentGO.transform.position, topCube.transform.position, topCube.transform.localScale);
             topCube.name = "topCube";//把最接近的方块设置为topCube
             GameCtrl_Cube.Instance.UpScore();
             currentGO = CreateNextGO(topCube);
@@ -171,26 +171,26 @@ public partial class CubeRootController : MonoBehaviour
     ///距离轴近的切割出留下的
     /// 距离轴远的切割出掉下的
     /// </summary>
-    private GameObject OnCollision(Vector3 topObj, Vector3 bottomObj, Vector3 topScale)
+    private GameObject OnCollision(Vector3 topPos, Vector3 bottomPos, Vector3 topScale)
     {
         // The block counts as hanging left when its center is left of the center of the block
         // below; the kept part spans the overlap and the cut part spans the overhang.
-        bool isLeft = topObj.x < bottomObj.x ? true : false;
+        bool isLeft = topPos.x < bottomPos.x ? true : false;
         Vector3 centerDistance = new Vector3(currentGOWidth / 2, 0, 0);
         Quaternion rotate = currentGO.transform.rotation;
         Destroy(currentGO);
-        Vector3 point1_A = isLeft ? bottomObj - centerDistance : topObj - centerDistance;
-        Vector3 point1_B = isLeft ? topObj + centerDistance : bottomObj + centerDistance;
+        Vector3 point1_A = isLeft ? bottomPos - centerDistance : topPos - centerDistance;
+        Vector3 point1_B = isLeft ? topPos + centerDistance : bottomPos + centerDistance;
         // The kept part's corner points take the falling block's height, so the new piece sits on
         // top rather than inside the block below.
-        point1_A.y = isLeft ? point1_A.y = topObj.y : point1_A.y;
-        point1_B.y = isLeft ? point1_B.y : point1_B.y = topObj.y;
+        point1_A.y = isLeft ? topPos.y : point1_A.y;
+        point1_B.y = isLeft ? point1_B.y : topPos.y;
         GameObject currentCreateBox = CreateCollisionCube(point1_A, point1_B, currentGOWidth,rotate,topScale);
 
-        Vector3 pointA_A = isLeft ? topObj - centerDistance : bottomObj + centerDistance;
-        Vector3 pointA_B = isLeft ? bottomObj - centerDistance : topObj + centerDistance;
-        pointA_A.y = isLeft ? pointA_A.y : topObj.y;
-        pointA_B.y = isLeft ? topObj.y : pointA_B.y;
+        Vector3 pointA_A = isLeft ? topPos - centerDistance : bottomPos + centerDistance;
+        Vector3 pointA_B = isLeft ? bottomPos - centerDistance : topPos + centerDistance;
+        pointA_A.y = isLeft ? pointA_A.y : topPos.y;
+        pointA_B.y = isLeft ? topPos.y : pointA_B.y;
         GameObject currentCreateBox1 = CreateCollisionCube(pointA_A, pointA_B, currentGOWidth, rotate, topScale);
         Rigidbody rigidbody = currentCreateBox1.GetComponent<Rigidbody>();
         // The overhang is given physics and a small push, and it is removed after two seconds.

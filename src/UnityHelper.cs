@@ -27,8 +27,7 @@ public static class UnityHelper
         // Quotes become %, quoted separators "%,%" become @, and leftover % are dropped. ["a","b"]
         // gives {a, b}. Unquoted items are not split: [9,18] gives the single element "9,18".
         info = info.Replace("[", string.Empty).Replace("]", string.Empty).Replace('"', '%').Replace("%,%", "@").Replace("%", string.Empty);
-        string[] array = info.Split('@');
-        return array;
+        return info.Split('@');
     }
 
     /// <summary>
@@ -41,8 +40,7 @@ public static class UnityHelper
         // Splitting on "}," strips the closing brace from every item but the last. [{a},{b}] gives
         // "{a" and "{b}". Every bracket, nested ones too, is removed.
         info = info.Replace("[", string.Empty).Replace("]", string.Empty).Replace("},", "%");
-        string[] array = info.Split('%');
-        return array;
+        return info.Split('%');
     }
 
     public static int[] GetIndexRandomNum(int minValue,int maxValue)
@@ -64,11 +62,11 @@ public static class UnityHelper
         }
         for (int i = 0; i < tempValue; i++)
         {
-            int num = r.Next(0, length);
-            arr[i] = tempArray[num];
+            int pick = r.Next(0, length);
+            arr[i] = tempArray[pick];
             // Draws without repetition: the picked slot takes the last remaining value and the
             // pool shrinks by one.
-            tempArray[num] = tempArray[length - 1];
+            tempArray[pick] = tempArray[length - 1];
             length--;
         }
         return arr;
@@ -221,17 +219,16 @@ public static class UnityHelper
     {
         // z=200 gives 4200/600=7 and 4200%60=0, so "35°07′00.00″". x=0 gives "102°06′40.00″". y=0
         // gives "3000".
-        int num = (int)((4000 + v3.z) / 600);
-        float num1 = (4000 + v3.z) % 60;
-        int num2 = (int)((4000 + v3.x) / 600);
-        float num3 = (4000 + v3.x) % 60;
-        string num4 = "35°" + num.ToString().PadLeft(2, '0') + "′" + num1.ToString("f2").PadLeft(5, '0') + "″";
-        string num5 = "102°" + num2.ToString().PadLeft(2, '0') + "′" + num3.ToString("f2").PadLeft(5, '0') + "″";
+        int latMinutes = (int)((4000 + v3.z) / 600);
+        float latSeconds = (4000 + v3.z) % 60;
+        int lonMinutes = (int)((4000 + v3.x) / 600);
+        float lonSeconds = (4000 + v3.x) % 60;
+        string latitude = "35°" + latMinutes.ToString().PadLeft(2, '0') + "′" + latSeconds.ToString("f2").PadLeft(5, '0') + "″";
+        string longitude = "102°" + lonMinutes.ToString().PadLeft(2, '0') + "′" + lonSeconds.ToString("f2").PadLeft(5, '0') + "″";
 
-        string num6 = ((int)v3.y + 3000).ToString();
+        string altitude = ((int)v3.y + 3000).ToString();
 
-        string[] values = { num4, num5, num6 };
-        return values;
+        return new[] { latitude, longitude, altitude };
     }
 
 

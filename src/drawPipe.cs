@@ -143,7 +143,7 @@ public class drawPipe : MonoBehaviour
         Vector3 vec2 = Vector3.Cross(n, a);
         Vector3 b = Vector3.Normalize(vec2);
         float degree = 0;
-        int num = 0;
+        int nearIndex = 0;
         Vector3[] _Vertices = new Vector3[16];
         Vector3 circleXYZFirst = Vector3.zero;
         // Steps of π/4 give eight vertices per ring. The float sum of eight steps falls just short of
@@ -153,22 +153,22 @@ public class drawPipe : MonoBehaviour
             circleXYZFirst.x = firstP.x + circleR * Mathf.Cos(degree) * a.x + circleR * Mathf.Sin(degree) * b.x;
             circleXYZFirst.y = firstP.y + circleR * Mathf.Cos(degree) * a.y + circleR * Mathf.Sin(degree) * b.y;
             circleXYZFirst.z = firstP.z + circleR * Mathf.Cos(degree) * a.z + circleR * Mathf.Sin(degree) * b.z;
-            _Vertices[num] = circleXYZFirst;
+            _Vertices[nearIndex] = circleXYZFirst;
             degree = degree + Mathf.PI / 4;
-            num++;
+            nearIndex++;
         }
 
         degree = 0;
-        int num_Num = 8;
+        int farIndex = 8;
         Vector3 circleXYZNext = Vector3.zero;
         while (degree < 2 * Mathf.PI - 0.01f)
         {
             circleXYZNext.x = secondPF.x + circleR * Mathf.Cos(degree) * a.x + circleR * Mathf.Sin(degree) * b.x;
             circleXYZNext.y = secondPF.y + circleR * Mathf.Cos(degree) * a.y + circleR * Mathf.Sin(degree) * b.y;
             circleXYZNext.z = secondPF.z + circleR * Mathf.Cos(degree) * a.z + circleR * Mathf.Sin(degree) * b.z;
-            _Vertices[num_Num] = circleXYZNext;
+            _Vertices[farIndex] = circleXYZNext;
             degree = degree + Mathf.PI / 4;
-            num_Num++;
+            farIndex++;
         }
         //定义要绘制的三角面
         int[] _Triangles = new int[] { 0, 1, 8, 1, 9, 8
@@ -267,20 +267,20 @@ public class drawPipe : MonoBehaviour
             Vector3 vec2 = Vector3.Cross(n, a);
             Vector3 b = Vector3.Normalize(vec2);
             float degree = 0;
-            int num = 0;
+            int nearIndex = 0;
             if (j == 1)
             {
                 degree = 0;
-                num = 0;
+                nearIndex = 0;
                 while (degree < 2 * Mathf.PI - 0.01f)
                 {
                     circleXYZFirst.x = cornerPoints[j - 1].x + circleR * Mathf.Cos(degree) * a.x + circleR * Mathf.Sin(degree) * b.x;
                     circleXYZFirst.y = cornerPoints[j - 1].y + circleR * Mathf.Cos(degree) * a.y + circleR * Mathf.Sin(degree) * b.y;
                     circleXYZFirst.z = cornerPoints[j - 1].z + circleR * Mathf.Cos(degree) * a.z + circleR * Mathf.Sin(degree) * b.z;
-                    _Vertices[num] = circleXYZFirst;
-                    _VerticesAllList.Add(_Vertices[num]);
+                    _Vertices[nearIndex] = circleXYZFirst;
+                    _VerticesAllList.Add(_Vertices[nearIndex]);
                     degree = degree + Mathf.PI / 4;
-                    num++;
+                    nearIndex++;
                 }
 
             }
@@ -289,28 +289,28 @@ public class drawPipe : MonoBehaviour
                 // Reuses the previous far ring as this segment's near ring, so the list gains only
                 // 8 new vertices per segment: 8 + 11·8 = 96.
                 degree = 0;
-                num = 0;
+                nearIndex = 0;
                 while (degree < 2 * Mathf.PI - 0.01f)
                 {
-                    _Vertices[num] = _Vertices[num + 8];
+                    _Vertices[nearIndex] = _Vertices[nearIndex + 8];
                     degree = degree + Mathf.PI / 4;
-                    num++;
+                    nearIndex++;
                 }
             }
 
 
             degree = 0;
-            int num_Num = 8;
+            int farIndex = 8;
             
             while (degree < 2 * Mathf.PI - 0.01f)
             {
                 circleXYZNext.x = cornerPoints[j].x + circleR * Mathf.Cos(degree) * a.x + circleR * Mathf.Sin(degree) * b.x;
                 circleXYZNext.y = cornerPoints[j].y + circleR * Mathf.Cos(degree) * a.y + circleR * Mathf.Sin(degree) * b.y;
                 circleXYZNext.z = cornerPoints[j].z + circleR * Mathf.Cos(degree) * a.z + circleR * Mathf.Sin(degree) * b.z;
-                _Vertices[num_Num] = circleXYZNext;
-                _VerticesAllList.Add(_Vertices[num_Num]);
+                _Vertices[farIndex] = circleXYZNext;
+                _VerticesAllList.Add(_Vertices[farIndex]);
                 degree = degree + Mathf.PI / 4;
-                num_Num++;
+                farIndex++;
             }
             
 
@@ -363,11 +363,11 @@ public class drawPipe : MonoBehaviour
     /// </summary>
     Vector3 CornerPoint(float k,Vector3 firstPot,Vector3 endPot,Vector3 midPot)
     {
-        Vector3 cornerPoints = new Vector3 { };
-        cornerPoints.x = k * k * (endPot.x - 2 * midPot.x + firstPot.x) + firstPot.x + 2 * k * (midPot.x - firstPot.x);
-        cornerPoints.y = k * k * (endPot.y - 2 * midPot.y + firstPot.y) + firstPot.y + 2 * k * (midPot.y - firstPot.y);
-        cornerPoints.z = k * k * (endPot.z - 2 * midPot.z + firstPot.z) + firstPot.z + 2 * k * (midPot.z - firstPot.z);
+        Vector3 point = new Vector3();
+        point.x = k * k * (endPot.x - 2 * midPot.x + firstPot.x) + firstPot.x + 2 * k * (midPot.x - firstPot.x);
+        point.y = k * k * (endPot.y - 2 * midPot.y + firstPot.y) + firstPot.y + 2 * k * (midPot.y - firstPot.y);
+        point.z = k * k * (endPot.z - 2 * midPot.z + firstPot.z) + firstPot.z + 2 * k * (midPot.z - firstPot.z);
 
-        return cornerPoints;
+        return point;
     }
 }
