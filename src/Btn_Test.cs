@@ -19,12 +19,11 @@ public class Btn_Test : MonoBehaviour
     {
         string filePath = Application.persistentDataPath + "/test1" + ".png";
 
-        Texture2D _profilePhoto;
         // The capture rect is fixed at 1080×1920 rather than the screen size. Sprite.Create uses
         // the same rect, so the texture must be at least that large.
-        _profilePhoto = ScreenShotTools.CaptureScreen(Camera.main, new Rect(0, 0, 1080, 1920));
-        ScreenShotTools.SaveTextureJpg(_profilePhoto, Application.persistentDataPath, "test2");
-        Sprite newSprite = Sprite.Create(_profilePhoto, new Rect(0, 0, 1080, 1920), new Vector2(.5f, .5f));
+        Texture2D screenShot = ScreenShotTools.CaptureScreen(Camera.main, new Rect(0, 0, 1080, 1920));
+        ScreenShotTools.SaveTextureJpg(screenShot, Application.persistentDataPath, "test2");
+        Sprite newSprite = Sprite.Create(screenShot, new Rect(0, 0, 1080, 1920), new Vector2(.5f, .5f));
         ima.sprite = newSprite;
     }
 

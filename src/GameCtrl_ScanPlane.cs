@@ -151,7 +151,7 @@ public class GameCtrl_ScanPlane : BaseGameController
             {
                 CurrentModelInfo = infos[i];
             }
-            GameObject prefab = Instantiate(ab.mainAsset as GameObject) as GameObject;
+            GameObject prefab = Instantiate(ab.mainAsset as GameObject);
             prefab.name = ab.mainAsset.name;
             prefab.SetActive(false);
             if (!MyModelInfos.ContainsKey(infos[i].ModelName))

@@ -222,7 +222,7 @@ public class GameCtrl_Shoot : MonoBehaviour
             if (!current.isAlive)
                 return;
             bool isDie;
-            bool success = current.Hit(5, out isDie);
+            current.Hit(5, out isDie);
             if (isDie)
             {
                 Score += 1;

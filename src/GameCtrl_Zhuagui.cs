@@ -67,9 +67,9 @@ public class GameCtrl_Zhuagui : MonoBehaviour
 
         MyConfig = config;
 
-        LKARModelInfo[] LKARModelInfos = JsonMapper.ToObject<LKARModelInfo[]>(MyConfig.ModelInfos); //解析多个有关资源的配置
+        LKARModelInfo[] modelInfos = JsonMapper.ToObject<LKARModelInfo[]>(MyConfig.ModelInfos); //解析多个有关资源的配置
 
-        if (LKARModelInfos == null || LKARModelInfos.Length == 0)
+        if (modelInfos == null || modelInfos.Length == 0)
         {
             ExceptionLog.Instance.Log("游戏配置解析出错!");
             Invoke("ExitGame", 3f);
@@ -83,7 +83,7 @@ public class GameCtrl_Zhuagui : MonoBehaviour
         }
         // This is only reached with at least one model info, so OhMyGui is never empty once
         // loading finishes.
-        StartCoroutine(LoadFileAsync(FilePath, LKARModelInfos));
+        StartCoroutine(LoadFileAsync(FilePath, modelInfos));
     }
 
     public void ExitGame()
@@ -162,8 +162,8 @@ public class GameCtrl_Zhuagui : MonoBehaviour
         if (Input.touchCount < 1)
             return;
 
-        Touch touch;
-        if ((touch = Input.GetTouch(0)).phase == TouchPhase.Began)
+        Touch touch = Input.GetTouch(0);
+        if (touch.phase == TouchPhase.Began)
         //判定单击非常简单。玩家通常是会拿着设备一只手操作, _所以可以用 Input.touchCount_ 检测屏幕上有几个手指来确定玩家的操作。 只要是单手操作，那基本上touchCount的值一定(0,1,2)其中之一，再加上判定方法：touch.phase==TouchPhase.Began。
         {
             RaycastHit hit;
@@ -174,10 +174,10 @@ public class GameCtrl_Zhuagui : MonoBehaviour
                 if (fdg != null && fdg.IsActive)
                 {
                     fdg.OnClick();
-                    LKARModelInfo MyInfo = MyModelInfos.TryGet(fdg.Id);
-                    if (MyInfo != null)
+                    LKARModelInfo modelInfo = MyModelInfos.TryGet(fdg.Id);
+                    if (modelInfo != null)
                     {
-                        myUiCtrl.ShowInfoPanel(fdg.Id, MyInfo.Title, MyInfo.Info);
+                        myUiCtrl.ShowInfoPanel(fdg.Id, modelInfo.Title, modelInfo.Info);
                     }
                     // OnCatch runs 3 to 6 seconds later, so the panel stays readable before the
                     // ghost hides.

@@ -46,9 +46,8 @@ public class PlayerController : MonoBehaviour
         get { return canDragMove; }
         set
         {
-            // This tests whether the new value differs from the current one; turning dragging off
-            // also disables the QuickDrag component.
-            if (!canDragMove == value)
+            // Turning dragging off also disables the QuickDrag component.
+            if (canDragMove != value)
             {
                 canDragMove = value;
                 if (!canDragMove)

@@ -321,7 +321,7 @@ public class SDKManager : MonoBehaviour
         }
         else
         {
-            return Application.persistentDataPath + "/Test.png"; ;
+            return Application.persistentDataPath + "/Test.png";
         }
     }
 
@@ -355,7 +355,7 @@ public class SDKManager : MonoBehaviour
         else
         {
             // A local run skips encoding and reports a fixed testVideo.mp4 path as finished.
-            openVideo(Application.persistentDataPath + "/testVideo.mp4"); ;
+            openVideo(Application.persistentDataPath + "/testVideo.mp4");
         }
     }
 

@@ -163,7 +163,7 @@ public class ScanPlaneController : MonoBehaviour
 
             if (OnLostPlane != null)
             {
-                TestUI.Log($"丢失平面了");
+                TestUI.Log("丢失平面了");
                 OnLostPlane();
             }
             return;
@@ -174,7 +174,7 @@ public class ScanPlaneController : MonoBehaviour
             {
                 if (OnPlaneRecover != null)
                 {
-                    TestUI.Log($"恢复平面了");
+                    TestUI.Log("恢复平面了");
                     OnPlaneRecover();
                 }
                 isLost = false;

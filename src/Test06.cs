@@ -64,8 +64,8 @@ public class Test06 : MonoBehaviour
             {
                 continue;
             }
-            AugmentedImageDatabase aid = item as AugmentedImageDatabase;
-            GoogleARCoreInternal.ARCoreAndroidLifecycleManager.Instance.m_CachedConfig.AugmentedImageDatabase = aid;
+            AugmentedImageDatabase database = item as AugmentedImageDatabase;
+            GoogleARCoreInternal.ARCoreAndroidLifecycleManager.Instance.m_CachedConfig.AugmentedImageDatabase = database;
 
             TestUI.Log("难道要成功?");
         } 
@@ -84,7 +84,7 @@ public class Test06 : MonoBehaviour
         int tindex = GoogleARCoreInternal.ARCoreAndroidLifecycleManager.Instance.m_CachedConfig.AugmentedImageDatabase.AddImage("测试1", dddd);
 
         // The sprite shows the whole texture with its pivot at the centre.
-        ima.sprite= Sprite.Create(dddd, new Rect(0, 0, dddd.width, dddd.height), new Vector2(0.5f, 0.5f)); ;
+        ima.sprite= Sprite.Create(dddd, new Rect(0, 0, dddd.width, dddd.height), new Vector2(0.5f, 0.5f));
         // This logs the index AddImage returned for the new image.
         TestUI.Log( "测试1:" + tindex);
     }
@@ -107,7 +107,7 @@ public class Test06 : MonoBehaviour
         TestUI.Log(tex.format);
         // The downloaded texture gets the same RGBA32 copy before it is shown or passed on.
         tex = TextureToTexture2D(tex);
-        currentText = tex;
+        currentTex = tex;
         ima.sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
         // The callback is optional.
         if (cb != null)
@@ -116,7 +116,7 @@ public class Test06 : MonoBehaviour
         }
     }
 
-    Texture2D currentText;
+    Texture2D currentTex;
     /// <summary>
     /// Blit copies any texture into a temporary render texture, and ReadPixels brings it back as
     /// RGBA32 without mipmaps.

@@ -21,19 +21,18 @@ public class TestUI : MonoBehaviour
     {
         showValue = sv;
     }
-    static string tempStr;
+    static string lastMessage;
     public static void Log(string info)
     {
         // A repeat of the previous message appends " +1" to the current line instead of adding a
         // new line.
-        if (tempStr == info)
+        if (lastMessage == info)
         {
-            info = " +1";
-            logInfo += info;
+            logInfo += " +1";
             return;
         }
 
-        tempStr = info;
+        lastMessage = info;
 
         char[] arr = info.ToCharArray();
         logCount += arr.Length;
@@ -87,7 +86,7 @@ public class TestUI : MonoBehaviour
         GUI.Label(new Rect(0f, 0f, 800f, 800), logInfo, style);
         GUI.Label(new Rect(900f, 100f, 300f, 600), showValue, style);
 
-        // Clearing does not reset tempStr, so repeating the last message still appends " +1".
+        // Clearing does not reset lastMessage, so repeating the last message still appends " +1".
         if (GUI.Button(new Rect(500f, 0f, 150f, 60f), "清空Log", style))
         {
             logInfo = string.Empty;

@@ -5,7 +5,7 @@ public class UI_OperationTipsPanel : UI_BasePanel
 {
     [SerializeField]
     private Text tex;
-    private int Index;
+    private int closedCount;
 
     [SerializeField]
     private Color targetColr;
@@ -29,14 +29,14 @@ public class UI_OperationTipsPanel : UI_BasePanel
             return;
         }
         isShow = true;
-        if (Index > MaxTipCount)
+        if (closedCount > MaxTipCount)
         {
             return;
         }
         base.OnEnter();
         // 100 yoyo loops of 0.2 seconds blink the text for about 20 seconds, then the panel closes
         // itself.
-        DG.Tweening.ShortcutExtensions46.DOColor(tex, targetColr, 0.2f).SetLoops(100, DG.Tweening.LoopType.Yoyo).OnComplete(() =>
+        tex.DOColor(targetColr, 0.2f).SetLoops(100, LoopType.Yoyo).OnComplete(() =>
          {
              OnExit();
              //此处调用退出动作
@@ -49,9 +49,9 @@ public class UI_OperationTipsPanel : UI_BasePanel
             return;
         }
         isShow = false;
-        DG.Tweening.ShortcutExtensions.DOKill(tex);
+        tex.DOKill();
         // Counts closed tips, which limits how often OnEnter shows.
-        Index++;
+        closedCount++;
         tex.color = Color.white;
         base.OnExit();
     }

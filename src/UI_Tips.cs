@@ -39,7 +39,7 @@ public class UI_Tips : UI_BasePanel
 
     public override void OnExit()
     {
-        ShortcutExtensions.DOKill(imge);
+        imge.DOKill();
         base.OnExit();
     }
 

@@ -260,7 +260,7 @@ public class mirovio_SRect : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         // Clamped to the page range, or to 0 with no pages. The result indexes listPageValue, which
         // holds itemCount stops once itemCount is at least 2, and one stop before that.
         nowindex = Mathf.Clamp(nowindex + (isNext ? 1 : -1), 0, Mathf.Max(itemCount - 1, 0));                               //X 索引
-        m_targetPos = this.listPageValue[System.Convert.ToInt32(nowindex)];                                      //X 展示
+        m_targetPos = this.listPageValue[nowindex];                                      //X 展示
         if (pagingsPanel != null)
         {
             pagingsPanel.SetIndex(nowindex);
