@@ -25,8 +25,8 @@ public class ARSurfaceManager : MonoBehaviour {
         foreach (var plane in m_newPlanes)
         {
             
-            GameObject gameObject = new GameObject("ARSurface");
-            ARSurface bgSurface = gameObject.AddComponent<ARSurface>();
+            GameObject surfaceObject = new GameObject("ARSurface");
+            ARSurface bgSurface = surfaceObject.AddComponent<ARSurface>();
             bgSurface.SetTrackedPlane(plane,m_surfaceMaterial);
         }
     }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-//Android només hi ha un punt
+//Android只有一个触控点
 //IOS可以有多点触控
 //获取触控点身上是否挂有UI脚本
 
@@ -39,7 +39,7 @@ public class ClickIsOverUI
     {
         ////创建一个点击事件
         PointerEventData eventData = new PointerEventData(EventSystem.current);
-        ////传值ֵ
+        ////传值
         eventData.position = new Vector2(screenPosition.x, screenPosition.y);
         // RaycastAll asks every registered raycaster, so a hit on any object those raycasters
         // cover also counts.

@@ -432,9 +432,9 @@ public class GameCtrl_ARMain : MonoBehaviour {
     }
 
     #region --- plane operation ---
-    public void PlaneIsReady(bool isRead)
+    public void PlaneIsReady(bool isReady)
     {
-        if (isRead && CurrentSelectModel != null)
+        if (isReady && CurrentSelectModel != null)
         {
             tipsPanel.OnEnter();
         }

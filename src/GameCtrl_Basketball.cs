@@ -50,7 +50,7 @@ public partial class GameCtrl_Basketball : MonoBehaviour
     /// <summary>
     /// 按住的时间
     /// </summary>
-    private float enterTime;
+    private float holdTime;
 
 
 
@@ -133,14 +133,14 @@ public partial class GameCtrl_Basketball : MonoBehaviour
         if (Input.GetButton("Fire1"))
         {
             //喷射时间加上帧时间
-            enterTime += Time.deltaTime;
+            holdTime += Time.deltaTime;
         }
 
         //1.检测到松开时投篮
         if (Input.GetButtonUp("Fire1"))
         {
-            ShootBall(enterTime);
-            enterTime = 0;
+            ShootBall(holdTime);
+            holdTime = 0;
         }
     }
 }

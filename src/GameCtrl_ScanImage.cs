@@ -220,8 +220,8 @@ public class GameCtrl_ScanImage : MonoBehaviour
             ConfigError("配置文件不存在!");
             return;
         }
-        string path = FileTools.LoadFile(FilePath, "config.txt");
-        LKARConfig config = JsonMapper.ToObject<LKARConfig>(path);
+        string json = FileTools.LoadFile(FilePath, "config.txt");
+        LKARConfig config = JsonMapper.ToObject<LKARConfig>(json);
         // ModelInfos and ImageInfos are JSON strings inside the config, parsed again in
         // DecodeConfig.
         if (config == null || config.ModelInfos.Equals(string.Empty))

@@ -40,9 +40,9 @@ public class GameManager : MonoBehaviour
 
     public IEnumerable Test()
     {
-        AsyncTask<ApkAvailabilityStatus> dd = Session.CheckApkAvailability();
-        yield return dd.WaitForCompletion();
-        TestUI.Log(dd.Result);
+        AsyncTask<ApkAvailabilityStatus> apkCheck = Session.CheckApkAvailability();
+        yield return apkCheck.WaitForCompletion();
+        TestUI.Log(apkCheck.Result);
 
     }
 

@@ -12,7 +12,7 @@ public class MySelfDemoText : MonoBehaviour
     private RawImage img;
     [SerializeField]
     private ShareREC rec;
-    private bool IsPause = true;
+    private bool pauseOnNextPress = true;
     // Use this for initialization
     void Start()
     {
@@ -59,8 +59,8 @@ public class MySelfDemoText : MonoBehaviour
     {
         if (IsRecording)
         {
-            // IsPause true means the next press pauses. It flips after each press while recording.
-            if (IsPause)
+            // It flips after each press while recording.
+            if (pauseOnNextPress)
             {
                 OnBtnPause();
             }
@@ -68,7 +68,7 @@ public class MySelfDemoText : MonoBehaviour
             {
                 OnBtnResume();
             }
-            IsPause = !IsPause;
+            pauseOnNextPress = !pauseOnNextPress;
         }
     }
 

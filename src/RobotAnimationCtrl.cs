@@ -7,9 +7,9 @@ public class RobotAnimationCtrl : AnimationCtrl {
         base.Start();
 
         // y is zeroed so the model turns toward the camera but stays upright.
-        Vector3 pos = Camera.main.transform.position - transform.position;
-        pos.y = 0;
-        transform.rotation = Quaternion.LookRotation(pos.normalized, transform.up);
+        Vector3 dir = Camera.main.transform.position - transform.position;
+        dir.y = 0;
+        transform.rotation = Quaternion.LookRotation(dir.normalized, transform.up);
     }
 	
 	// Update is called once per frame

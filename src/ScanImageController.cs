@@ -245,16 +245,16 @@ public class ScanImageController : MonoBehaviour
         {
             if (visualizer.Image.TrackingState == TrackingState.Tracking)
             {
-                Test(false);
+                ShowOverlay(false);
                 return;
             }
         }
-        Test(true);
+        ShowOverlay(true);
     }
     /// <summary>
     /// isLost mirrors the overlay state so SetActive runs only on changes. It starts true.
     /// </summary>
-    void Test(bool isshow)
+    void ShowOverlay(bool isshow)
     {
         if(isLost==isshow)
         {

@@ -31,13 +31,13 @@ public class Test04 : MonoBehaviour
 
     public void Test()
     {
-        Animation a3 = this.gameObject.GetComponent<Animation>();
-        Debug.Log("Ani:" + a3.GetClipCount());
+        Animation anim = this.gameObject.GetComponent<Animation>();
+        Debug.Log("Ani:" + anim.GetClipCount());
         int i = 0;
         // The array is sized from the clip count, and enumerating the Animation yields one state
         // per clip.
-        string[] aniName = new string[a3.GetClipCount()];
-        foreach (AnimationState state in a3)
+        string[] aniName = new string[anim.GetClipCount()];
+        foreach (AnimationState state in anim)
         {
             aniName[i++] = state.name;
             Debug.Log(aniName[i - 1]);

@@ -126,12 +126,12 @@ public class UI_ModelIcon : MonoBehaviour
         www.Dispose();
         if (!failed && texture != null)
         {
-            Sprite temp = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-            ima.sprite = temp;
+            Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+            ima.sprite = sprite;
             ima.enabled = true;
             // The sprite is cached under the URL so later pages with the same thumbnail skip the
             // request.
-            SpriteCacheManager.AddSprite(path, temp);
+            SpriteCacheManager.AddSprite(path, sprite);
         }
     }
 }
